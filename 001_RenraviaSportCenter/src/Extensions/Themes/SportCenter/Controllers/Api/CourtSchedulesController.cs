@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.Http;
+using Renravia.SportCenter.Domain;
+using Renravia.SportCenter.Helpers;
+using Renravia.SportCenter.Models;
+using Renravia.SportCenter.Services;
+using SmartStore;
+using SmartStore.Core.Domain.Catalog;
+using SmartStore.Services.Catalog;
+using SmartStore.Web.Framework.WebApi;
+using SmartStore.Web.Framework.WebApi.OData;
+using SmartStore.Web.Framework.WebApi.Security;
+
+namespace Renravia.SportCenter.Controllers.Api
+{
+	[WebApiAuthenticate(Permission = "ManageCatalog")]
+	public class CourtSchedulesController : ApiController
+	{
+		private readonly ISportFacilityService _sportFacilityService;
+		private readonly ICourtScheduleService _availScheduleReservedService;
+		private readonly IProductService _productService;
+		private readonly SportCenterSetting _sportCenterSetting;
+
+		public CourtSchedulesController(
+			ICourtScheduleService availScheduleReservedService,
+			IProductService productService,
+			SportCenterSetting sportCenterSetting,
+			ISportFacilityService sportFacilityService)
+		{
+			this._availScheduleReservedService = availScheduleReservedService;
+			this._sportFacilityService = sportFacilityService;
+			this._productService = productService;
+			this._sportCenterSetting = sportCenterSetting;
+		}
+
+		[WebApiQueryable(PagingOptional = true)]
+		public IHttpActionResult Get([FromUri]int pid, [FromUri]string ci = null, [FromUri]string co = null, [FromUri]string s = null, [FromUri]string e = null)
+		{
+			if (!base.ModelState.IsValid)
+				throw this.ExceptionInvalidModelState();
+
+			var f = this._sportFacilityService.GetFacilityByProductId(pid);
+			var p = _productService.GetProductById(pid);
+
+			if (p == null || f == null)
+			{
+				return BadRequest();
+			}
+
+			var dt = f.DateTimeNow();
+			var checkIn = string.IsNullOrEmpty(ci) ? dt : DateTime.Parse(ci);
+
+			if(checkIn.Date == dt.Date)
+			{
+				checkIn = dt.AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes);
+			}
+
+
+			var checkOut = checkIn.AddMinutes(59);
+			DateTime? displayFromDate1,
+						displayToDate1;
+
+			if (s.HasValue())
+			{
+				displayFromDate1 = DateTime.Parse(s);
+			}
+			else
+			{
+				displayFromDate1 = null;
+			}
+
+			if (e.HasValue())
+			{
+				displayToDate1 = DateTime.Parse(e);
+			}
+			else
+			{
+				displayToDate1 = null;
+			}
+
+			var availSchedules = _availScheduleReservedService.GetSchedules(p, f, checkIn, checkOut, displayFromDate1, displayToDate1);
+			var prices = _availScheduleReservedService.GetScheduleRates(p, f, checkIn, checkOut, displayFromDate1, displayToDate1);
+
+
+			var result = new List<AvailCourtModel>();
+
+			availSchedules.Each(k =>
+			{
+
+				//set priceof schedule
+				k.Value.ForEach(sch => sch.Price = prices[k.Key]
+						.First(o => o.InvTypeItem_Id == sch.InvTypeItem_Id)
+						.Price);
+
+				result.Add(new AvailCourtModel
+				{
+					ProductId = k.Value.First().ProductId,
+					Day = k.Key,
+					Avails = k.Value.OrderBy(v => v.StartProductVariantValue).ToList(),
+					Prices = prices[k.Key].OrderBy(v => v.InvTypeItem_Id).ToList()
+				});
+			});
+
+			return Ok(result);
+
+
+		}
+	}
+}

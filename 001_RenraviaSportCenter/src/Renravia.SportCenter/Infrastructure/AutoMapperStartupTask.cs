@@ -1,0 +1,87 @@
+using AutoMapper;
+using Renravia.SportCenter.Domain;
+using Renravia.SportCenter.Models;
+using SmartStore;
+using SmartStore.Core;
+using SmartStore.Core.Domain.Catalog;
+using SmartStore.Core.Infrastructure;
+using System;
+using System.Reflection;
+
+namespace Renravia.SportCenter.Infrastructure
+{
+    public class AutoMapperStartupTask : IStartupTask
+    {
+        // Ensure that Mapper initializes *after* the main SmartStore start task
+        public int Order
+        {
+            get { return 1; }
+        }
+
+        public void Execute()
+        {
+            Mapper.CreateMap<int, int?>().ConvertUsing(new OptionalFkConverter());
+
+            /* SportCompany -> SportCompanyModel */
+
+            Mapper.CreateMap<SportCompany, SportCompanyModel>()
+                .ForMember(dest => dest.ContractStatusTypeList, mo => mo.Ignore());
+
+            /* SportCompanyModel -> SportCompany */
+
+            Mapper.CreateMap<SportCompanyModel, SportCompany>()
+                .ForMember(dest => dest.ContractStatus, mo => mo.Ignore());
+
+
+            /* SportFacility -> SportFacilityModel */
+
+            // SportFacility -> SportFacilityModel
+            Mapper.CreateMap<SportFacility, SportFacilityModel>()
+                .ForMember(dest => dest.Cities, mo => mo.Ignore())
+                .ForMember(dest => dest.AvailableCountries, mo => mo.Ignore())
+                .ForMember(dest => dest.Areas, mo => mo.Ignore());
+
+
+            // SportFacilityModel -> SportFacility
+            Mapper.CreateMap<SportFacilityModel, SportFacility>()
+                .ForMember(dest => dest.CourtType, mo => mo.Ignore())
+                .ForMember(dest => dest.FacilityType, mo => mo.Ignore());
+            
+
+            /* CourtInvTypeItem -> CourtInvTypeItemModel */
+
+            Mapper.CreateMap<CourtInvTypeItem, SportFacilityModel.CourtInvTypeItemModel>()
+                .ForMember(dest => dest.ViewEditUrl, mo => mo.Ignore())
+                .ForMember(dest => dest.ViewEditText, mo => mo.Ignore());
+
+            // CourtInvTypeItemModel -> CourtInvTypeItem
+            Mapper.CreateMap<SportFacilityModel.CourtInvTypeItemModel, CourtInvTypeItem>()
+                .ForMember(dest => dest.Schedules, mo => mo.Ignore())
+                .ForMember(dest => dest.Rates, mo => mo.Ignore())
+                .ForMember(dest => dest.CourtInventory, mo => mo.Ignore());
+        }
+
+        class OptionalFkConverter : ITypeConverter<int, int?>
+        {
+            public int? Convert(ResolutionContext context)
+            {
+                string propName = context.PropertyMap.SourceMember.Name;
+
+                if (context.PropertyMap.SourceMember.MemberType == MemberTypes.Property &&
+                    propName.EndsWith("Id") &&
+                    !context.SourceType.IsNullable())
+                {
+                    var val = (int)context.SourceValue;
+                    if (val != 0)
+                    {
+                        return val;
+                    }
+
+                    return null;
+                }
+
+                return (int?)context.SourceValue;
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Renravia.SportCenter.Data.Setup;
+
+namespace Renravia.SportCenter.Infrastructure.Installation
+{
+    public class EnUSSeedData : SpcInvariantSeedData
+    {
+    }
+}
