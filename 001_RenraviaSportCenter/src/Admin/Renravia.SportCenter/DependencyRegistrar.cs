@@ -1,6 +1,7 @@
 namespace Renravia.SportCenter
 {
     using Autofac;
+    using Autofac.Core;
     using Data;
     using Data.Setup;
     using Domain;
@@ -21,6 +22,7 @@ namespace Renravia.SportCenter
             builder.RegisterType<CourtTransactionService>().As<ICourtTransactionService>().InstancePerRequest();
             builder.RegisterType<SportCenterService>().As<ISportCenterService>().InstancePerRequest();
             builder.RegisterType<CourtInvTypeService>().As<ICourtInvTypeService>().InstancePerRequest();
+            builder.RegisterType<SportCustomerService>().As<ISportCustomerService>().InstancePerRequest();
 
             builder.Register<IDbContext>(c => new SportCenterContext(DataSettings.Current.DataConnectionString)).Named<IDbContext>("lin_object_context_sport_center").InstancePerRequest();
 
@@ -37,6 +39,8 @@ namespace Renravia.SportCenter
             builder.RegisterType<EfRepository<CourtSchedulePrice>>().As<IRepository<CourtSchedulePrice>>().WithParameter(ResolvedParameter.ForNamed<IDbContext>("lin_object_context_sport_center")).InstancePerRequest();
             builder.RegisterType<EfRepository<CourtInvType>>().As<IRepository<CourtInvType>>().WithParameter(ResolvedParameter.ForNamed<IDbContext>("lin_object_context_sport_center")).InstancePerRequest();
             builder.RegisterType<EfRepository<CourtInvTypeItem>>().As<IRepository<CourtInvTypeItem>>().WithParameter(ResolvedParameter.ForNamed<IDbContext>("lin_object_context_sport_center")).InstancePerRequest();
+            builder.RegisterType<EfRepository<SportCompanyInvoice>>().As<IRepository<SportCompanyInvoice>>().WithParameter(ResolvedParameter.ForNamed<IDbContext>("lin_object_context_sport_center")).InstancePerRequest();
+            builder.RegisterType<EfRepository<MemberDuesTransaction>>().As<IRepository<MemberDuesTransaction>>().WithParameter(ResolvedParameter.ForNamed<IDbContext>("lin_object_context_sport_center")).InstancePerRequest();
 
 
             builder.RegisterType<EnUSSeedData>()

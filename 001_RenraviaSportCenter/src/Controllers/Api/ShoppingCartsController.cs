@@ -187,6 +187,7 @@ namespace Renravia.SportCenter.Domain
     public enum CourtTransactionStatus
     {
         Pending = 10,
+        PendingPayment = 11,
         Timeout = 15,
 
         Processing = 20,

@@ -485,6 +485,12 @@ namespace Renravia.SportCenter.Services
             return query;
         }
 
+        public IPagedList<CourtSchedulePrice> GetAllScheduleRates(int pageIndex, int pageSize)
+        {
+            var query = _schedulePriceRepository.Table.OrderBy(x => x.ProductId);
+            return new PagedList<CourtSchedulePrice>(query, pageIndex, pageSize);
+        }
+
         /// <summary>
         /// Delete a schedule detail
         /// </summary>

@@ -54,6 +54,8 @@ namespace Renravia.SportCenter.Data
             modelBuilder.Configurations.Add(new CourtSchedulePriceMap());
             modelBuilder.Configurations.Add(new CourtInvTypeMap());
             modelBuilder.Configurations.Add(new CourtInvTypeItemMap());
+            modelBuilder.Configurations.Add(new SportCompanyInvoiceMap());
+            modelBuilder.Configurations.Add(new MemberDuesTransactionMap());
 
             base.OnModelCreating(modelBuilder);
         }

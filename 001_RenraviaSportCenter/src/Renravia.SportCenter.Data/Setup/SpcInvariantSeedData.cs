@@ -301,7 +301,7 @@ namespace Renravia.SportCenter.Data.Setup
 			var categoryList = new List<Category>();
 			foreach (SportCenter.Domain.CourtType sportType in Enum.GetValues(typeof(SportCenter.Domain.CourtType)))
 			{
-				if (sportType == SportCenter.Domain.CourtType.Undefined) continue;
+				if (sportType == SportCenter.Domain.CourtType.None) continue;
 
 				string categoryName = sportType.GetFriendlyName();
 				if (dbCategories.Count(o => o.Alias == categoryName) <= 0) {

@@ -20,6 +20,8 @@ namespace Renravia.SportCenter.Infrastructure
 
         public void Execute()
         {
+            Mapper.Initialize(Mapper =>
+            {
             Mapper.CreateMap<int, int?>().ConvertUsing(new OptionalFkConverter());
 
             /* SportCompany -> SportCompanyModel */
@@ -59,28 +61,21 @@ namespace Renravia.SportCenter.Infrastructure
                 .ForMember(dest => dest.Schedules, mo => mo.Ignore())
                 .ForMember(dest => dest.Rates, mo => mo.Ignore())
                 .ForMember(dest => dest.CourtInventory, mo => mo.Ignore());
+            });
         }
 
         class OptionalFkConverter : ITypeConverter<int, int?>
         {
-            public int? Convert(ResolutionContext context)
+            // AutoMapper 8 hands a type converter no source member: every int mapped to an int? is taken as an optional foreign key.
+            public int? Convert(int source, int? destination, ResolutionContext context)
             {
-                string propName = context.PropertyMap.SourceMember.Name;
-
-                if (context.PropertyMap.SourceMember.MemberType == MemberTypes.Property &&
-                    propName.EndsWith("Id") &&
-                    !context.SourceType.IsNullable())
+                var val = source;
+                if (val != 0)
                 {
-                    var val = (int)context.SourceValue;
-                    if (val != 0)
-                    {
-                        return val;
-                    }
-
-                    return null;
+                    return val;
                 }
 
-                return (int?)context.SourceValue;
+                return null;
             }
         }
     }

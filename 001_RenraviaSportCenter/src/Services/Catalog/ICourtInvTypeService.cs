@@ -7,7 +7,6 @@ using SmartStore.Core;
 using SmartStore.Core.Domain.Catalog;
 using SmartStore.Core.Domain.Media;
 using SmartStore.Core.Domain.Orders;
-using SmartStore.Core.Domain.Tax;
 using SmartStore.Core.Logging;
 using SmartStore.Services.Media;
 

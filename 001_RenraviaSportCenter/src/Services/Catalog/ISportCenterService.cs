@@ -1,12 +1,10 @@
 using System.Web;
 using Renravia.SportCenter.Domain;
 using SmartStore;
-using SmartStore.Services.Common;
 using SmartStore.Core.Domain.Common;
 using SmartStore.Core.Domain.Orders;
 using System.Data.Entity;
 using SmartStore.Services.Security;
-using Renravia.SportCenter.Services.Common;
 
 
 namespace Renravia.SportCenter.Services

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.Serialization;
 using SmartStore.Core;
-using SmartStore.Core.Domain.Catalog;
 
 namespace Renravia.SportCenter.Domain
 {

@@ -8,8 +8,6 @@ using SmartStore.Core.Domain.Customers;
 using SmartStore.Core.Domain.Localization;
 using SmartStore.Core.Domain.Media;
 using SmartStore.Core.Domain.Orders;
-using SmartStore.Core.Domain.Shipping;
-using SmartStore.Core.Domain.Tax;
 using SmartStore.Utilities;
 
 

@@ -5,7 +5,6 @@ using SmartStore.Core.Domain.Catalog;
 using SmartStore.Services.Catalog;
 using SmartStore.Web.Framework.WebApi;
 using SmartStore.Web.Framework.WebApi.OData;
-using SmartStore.Web.Framework.WebApi.Permissions;
 using SmartStore.Web.Framework.WebApi.Security;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using SmartStore.Services;
 using SmartStore.Services.Catalog;
 using SmartStore.Services.Directory;
 using SmartStore.Services.Orders;
-using SmartStore.Web.Framework.WebApi.Permissions;
 using SmartStore.Web.Framework.WebApi.Security;
 using System.Collections.Generic;
 using System.Collections.Specialized;

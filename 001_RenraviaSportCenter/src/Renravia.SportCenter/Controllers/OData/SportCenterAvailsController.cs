@@ -1,7 +1,6 @@
 using Renravia.SportCenter.Domain;
 using Renravia.SportCenter.Services;
 using SmartStore.Web.Framework.WebApi;
-using SmartStore.Web.Framework.WebApi.Permissions;
 using SmartStore.Web.Framework.WebApi.Security;
 
 namespace Renravia.SportCenter.Controllers.OData

@@ -12,13 +12,11 @@ using SmartStore.Core.Domain.Common;
 using SmartStore.Core.Domain.Customers;
 using SmartStore.Core.Domain.Directory;
 using SmartStore.Core.Domain.Seo;
-using SmartStore.Core.Domain.Tax;
 using SmartStore.Data;
 using SmartStore.Data.Setup;
 using SmartStore.Services.Catalog;
 using SmartStore.Services.Directory;
 using SmartStore.Services.Seo;
-using SmartStore.Services.Tax;
 using SmartStore.Utilities;
 
 namespace Renravia.SportCenter.Infrastructure.Installation

@@ -10,21 +10,15 @@ using SmartStore.Core.Domain.Customers;
 using SmartStore.Core.Domain.Messages;
 using SmartStore.Core.Domain.Orders;
 using SmartStore.Core.Events;
-using SmartStore.Core.Search;
 using SmartStore.Services.Catalog;
-using SmartStore.Services.Common;
 using SmartStore.Services.Customers;
 using SmartStore.Services.Directory;
 using SmartStore.Services.Localization;
 using SmartStore.Services.Orders;
-using SmartStore.Services.Payments;
-using SmartStore.Services.Tax;
 using SmartStore.Services.Messages;
-using SmartStore.Core.Events.Subscribers;
 using SmartStore.Core.Data;
 using System.Web.Mvc;
 using SmartStore.Core.Domain.Payments;
-using SmartStore.Web.Framework.Theming;
 
 namespace Renravia.SportCenter.Events
 {

@@ -9,35 +9,58 @@ using SmartStore.Core.Domain.Customers;
 using SmartStore.Services.Security;
 using SmartStore.Utilities;
 using SmartStore.Services.Catalog;
-using Renravia.SportCenter.Domain.Enums;
 
 namespace Renravia.SportCenter.Services
 {
 	public class SportCustomerService : ISportCustomerService
 	{
+		private readonly IRepository<SportCustomer> _customerRepository;
+		private readonly IRepository<MemberDuesTransaction> _duesRepository;
+
+		public SportCustomerService(IRepository<SportCustomer> customerRepository, IRepository<MemberDuesTransaction> duesRepository)
+		{
+			_customerRepository = customerRepository;
+			_duesRepository = duesRepository;
+		}
+
 		public void DeleteCustomer(SportCustomer customer)
 		{
-			throw new NotImplementedException();
+			if (customer == null)
+				throw new ArgumentNullException("customer");
+
+			_customerRepository.Delete(customer);
 		}
 
 		public void InsertCustomer(SportCustomer customer)
 		{
-			throw new NotImplementedException();
+			if (customer == null)
+				throw new ArgumentNullException("customer");
+
+			_customerRepository.Insert(customer);
 		}
 
 		public void InsertMemberDuesTransaction(MemberDuesTransaction transaction)
 		{
-			throw new NotImplementedException();
+			if (transaction == null)
+				throw new ArgumentNullException("transaction");
+
+			_duesRepository.Insert(transaction);
 		}
 
 		public void UpdateCustomer(SportCustomer customer)
 		{
-			throw new NotImplementedException();
+			if (customer == null)
+				throw new ArgumentNullException("customer");
+
+			_customerRepository.Update(customer);
 		}
 
 		public void UpdateMemberDuesTransaction(MemberDuesTransaction transaction)
 		{
-			throw new NotImplementedException();
+			if (transaction == null)
+				throw new ArgumentNullException("transaction");
+
+			_duesRepository.Update(transaction);
 		}
 	}
 }

@@ -10,9 +10,7 @@ using SmartStore.Core.Domain.Customers;
 using SmartStore.Core.Domain.Localization;
 using SmartStore.Core.Domain.Media;
 using SmartStore.Core.Domain.Seo;
-using SmartStore.Core.Domain.Tax;
 using SmartStore.Core.Events;
-using SmartStore.Core.IO;
 using SmartStore.Core.Logging;
 using SmartStore.Services.Catalog;
 using SmartStore.Services.Customers;
@@ -97,6 +95,29 @@ namespace Renravia.SportCenter.Services
             var query = from f in _facilityRepository.Table
                         select f;
             return query;
+        }
+
+        public IPagedList<SportFacility> GetFacilities(int pageIndex, int pageSize)
+        {
+            return new PagedList<SportFacility>(GetFacilities().OrderBy(f => f.Id), pageIndex, pageSize);
+        }
+
+        /// <summary>
+        /// Deletes the facilities of a product
+        /// </summary>
+        /// <param name="entity">Product</param>
+        public void DeleteFacilitiesByProduct(Product entity)
+        {
+            GetFacilities().Where(f => f.ProductId == entity.Id).ToList().ForEach(DeleteFacility);
+        }
+
+        /// <summary>
+        /// Deletes the facilities of the member's company
+        /// </summary>
+        /// <param name="entity">Company member</param>
+        public void DeleteFacilitiesByCompany(CompanyMember entity)
+        {
+            GetFacilities().Where(f => f.CompanyId == entity.Company_Id).ToList().ForEach(DeleteFacility);
         }
 
         /// <summary>
