@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
@@ -7,6 +8,11 @@ using SmartStore.Services.Catalog;
 using SmartStore.Core.Domain.Common;
 using SmartStore.Services;
 using SmartStore.Core.Domain.Catalog;
+using SmartStore.Core.Data;
+using SmartStore.Services.Customers;
+using SmartStore.Services.Security;
+using Renravia.SportCenter.Models;
+using Renravia.SportCenter.Services;
 
 namespace Renravia.SportCenter.Controllers {
     [AdminAuthorize]
@@ -19,12 +25,24 @@ namespace Renravia.SportCenter.Controllers {
         private readonly IProductAttributeService _productAttributeService;
         private readonly ISpecificationAttributeService _specAttributeService;
         private readonly SmartStore.Services.Stores.IStoreService _storeService;
+        private readonly IRepository<Product> _productRepository;
+        private readonly ICompanyService _companyService;
+        private readonly ISportCompanyService _sportCompanyService;
+        private readonly ISportFacilityService _sportFacilityService;
+        private readonly ICourtTransactionService _courtTransactionService;
+        private readonly IPermissionService _permissionService;
         public SportCenterController(SportCenterSetting sportCenterSetting, ISettingService settingService ,
             IProductService productService,
             IProductAttributeService productAttributeService,
             ISpecificationAttributeService specAttributeService,
             SmartStore.Services.Stores.IStoreService storeService,
-            AdminAreaSettings adminAreaSettings, ICommonServices commonService) {
+            AdminAreaSettings adminAreaSettings, ICommonServices commonService,
+            IRepository<Product> productRepository,
+            ICompanyService companyService,
+            ISportCompanyService sportCompanyService,
+            ISportFacilityService sportFacilityService,
+            ICourtTransactionService courtTransactionService,
+            IPermissionService permissionService) {
             this._settingService = settingService;
             this._sportCenterSetting = sportCenterSetting;
             this._productService = productService;
@@ -33,6 +51,12 @@ namespace Renravia.SportCenter.Controllers {
             this._commonService = commonService;
             this._storeService = storeService;
             this._specAttributeService = specAttributeService;
+            this._productRepository = productRepository;
+            this._companyService = companyService;
+            this._sportCompanyService = sportCompanyService;
+            this._sportFacilityService = sportFacilityService;
+            this._courtTransactionService = courtTransactionService;
+            this._permissionService = permissionService;
         }
 
         [AdminAuthorize, ChildActionOnly]
@@ -97,6 +121,61 @@ namespace Renravia.SportCenter.Controllers {
 
 
             return Configure();
+        }
+
+        /// <summary>
+        /// The company tabs that SportCompanyEvents adds: SPC_Setting, SPC_Courts, SPC_CheckIn, SCP_Court_Transactions
+        /// </summary>
+        public ActionResult CompanyEditTab(int id, string target) {
+            if (!_permissionService.Authorize(StandardPermissionProvider.ManageCatalog))
+                return Content("Error while loading template: Access denied.");
+
+            var products = _productRepository.Table.Where(o => o.Company_Id == id && !o.Deleted).ToList();
+
+            if (target == "SPC_Setting") {
+                var spc = _sportCompanyService.GetSportCompanybyCompanyId(id);
+                var model = spc != null ? spc.ToModel() : new SportCompanyModel {
+                    MinCourtTraxPerDay = _sportCenterSetting.MinCourtTraxPerDay,
+                    MaxCourtTraxPerDay = _sportCenterSetting.MaxCourtTraxPerDay,
+                    MaxEquipment = _sportCenterSetting.MaxEquipment,
+                    MaxMembers = _sportCenterSetting.MaxMembersPerCompany
+                };
+                model.CompanyId = id;
+                model.Name = _companyService.GetCompanyById(id).Name;
+                model.ContractStatusTypeList = new SelectList(Enum.GetValues(typeof(ContractStatusType)).Cast<ContractStatusType>()
+                    .Select(o => new { Id = (int)o, Name = o.ToString() }), "Id", "Name", model.ContractStatusId);
+
+                var result = PartialView("_CreateOrUpdate." + target, model);
+                result.ViewData.TemplateInfo = new TemplateInfo { HtmlFieldPrefix = "CustomProperties[SPCCOMPANY]" };
+                return result;
+            }
+
+            if (target == "SPC_Courts") {
+                var courts = _sportFacilityService.GetFacilitiesByCompanyId(products.Select(o => o.Id).ToList(), 0, int.MaxValue).Select(o => {
+                    var product = products.First(p => p.Id == o.ProductId);
+                    return new SportCompanyModel.SportFacilityModel {
+                        Id = o.Id,
+                        CompanyId = id,
+                        ProductId = o.ProductId,
+                        FacilityName = product.Name,
+                        Sku = product.Sku,
+                        ProductTypeName = product.ProductType.ToString(),
+                        Published = product.Published,
+                        FacilityTypeId = o.FacilityTypeId,
+                        FacilityTypeString = o.FacilityType.ToString(),
+                        CourtTypeId = o.CourtTypeId,
+                        CourtType = o.CourtType.ToString()
+                    };
+                }).ToList();
+                return PartialView("_CreateOrUpdate." + target, courts);
+            }
+
+            var transactions = _courtTransactionService.GetAllCourtTransactions().Where(o => o.CompanyId == id);
+            if (target == "SPC_CheckIn")
+                transactions = transactions.Where(o => o.DayProductVariantValue == DateTime.Today);
+
+            ViewBag.Courts = products.ToDictionary(o => o.Id, o => o.Name);
+            return PartialView("_CreateOrUpdate.SPC_Transactions", transactions.OrderBy(o => o.StartProductVariantValueUTC).ToList());
         }
 
     }

@@ -159,7 +159,7 @@ namespace Renravia.SportCenter.Controllers
                 model.AvailableCountries.Add(new SelectListItem
                 {
                     Text = c.Name,
-                    Value = c.Id.ToString(),
+                    Value = c.TwoLetterIsoCode,
                     Selected = c.TwoLetterIsoCode == model.CountryCode
                 });
             model.Cities = _specificationAttributeService.GetSpecificationAttributeById(_sportCenterSetting.SpecAttrId_City)
