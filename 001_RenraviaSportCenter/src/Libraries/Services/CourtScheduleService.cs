@@ -159,7 +159,7 @@ namespace Renravia.SportCenter.Services
                 return null;
 
             var selectedScheduleId = invTypeId.GetScheduleId();
-            return schedules.First().Value.FirstOrDefault(o => o.Id == selectedScheduleId);
+            return schedules.First().Value.FirstOrDefault(o => o.Id == selectedScheduleId && o.InvTypeItem_Id == invTypeItemId);
         }
 
         public void DeleteSchedule(CourtSchedule schedule, bool raiseEvent = true)

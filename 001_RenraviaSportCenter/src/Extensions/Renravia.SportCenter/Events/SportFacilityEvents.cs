@@ -255,7 +255,7 @@ namespace Renravia.SportCenter.Events
                     if (combination != null)
                     {
                         combination.AttributesXml = attrXml;
-                        combination.Price = scheduleRate.Price;
+                        combination.Price = scheduleRate?.Price;
                         this._productAttributeService.UpdateProductVariantAttributeCombination(combination);
                     }
                     else
@@ -263,7 +263,7 @@ namespace Renravia.SportCenter.Events
                         combination = new ProductVariantAttributeCombination
                         {
                             ProductId = product.Id,
-                            Price = scheduleRate.Price,
+                            Price = scheduleRate?.Price,
                             IsActive = true,
                             StockQuantity = 1,
                             AllowOutOfStockOrders = true,
@@ -305,7 +305,7 @@ namespace Renravia.SportCenter.Events
                     if (combination != null)
                     {
                         combination.AttributesXml = attrXml;
-                        combination.Price = scheduleRate.Price;
+                        combination.Price = scheduleRate?.Price;
                         this._productAttributeService.UpdateProductVariantAttributeCombination(combination);
                     }
                     else
@@ -313,7 +313,7 @@ namespace Renravia.SportCenter.Events
                         combination = new ProductVariantAttributeCombination
                         {
                             ProductId = product.Id,
-                            Price = scheduleRate.Price,
+                            Price = scheduleRate?.Price,
                             IsActive = true,
                             StockQuantity = 1,
                             AllowOutOfStockOrders = true,
@@ -338,12 +338,12 @@ namespace Renravia.SportCenter.Events
 
             var attributeForm = new NameValueCollection
             {
-                { string.Format("product_attribute_{0}_{1}_day", productAttributeDay.ProductAttributeId, productAttributeDay.Id), schedule.DayProductVariantValue.Day.ToString() },
-                { string.Format("product_attribute_{0}_{1}_month", productAttributeDay.ProductAttributeId, productAttributeDay.Id), schedule.DayProductVariantValue.Month.ToString() },
-                { string.Format("product_attribute_{0}_{1}_year", productAttributeDay.ProductAttributeId, productAttributeDay.Id), schedule.DayProductVariantValue.Year.ToString() },
-                { string.Format("product_attribute_{0}_{1}", productAttributeInId.ProductAttributeId, productAttributeInId.Id), "" },
-                { string.Format("product_attribute_{0}_{1}", productAttributeOutId.ProductAttributeId, productAttributeOutId.Id), "" },
-                { string.Format("product_attribute_{0}_{1}", productAttributeInvTypeCode.ProductAttributeId, productAttributeInvTypeCode.Id), string.Format("{0}:{1}:{2}", schedule.InvTypeItem_Id, schedule.Id, scheduleRate.Id) },
+                { string.Format("product_attribute_{0}_0_{1}_{2}_day", product.Id, productAttributeDay.ProductAttributeId, productAttributeDay.Id), schedule.DayProductVariantValue.Day.ToString() },
+                { string.Format("product_attribute_{0}_0_{1}_{2}_month", product.Id, productAttributeDay.ProductAttributeId, productAttributeDay.Id), schedule.DayProductVariantValue.Month.ToString() },
+                { string.Format("product_attribute_{0}_0_{1}_{2}_year", product.Id, productAttributeDay.ProductAttributeId, productAttributeDay.Id), schedule.DayProductVariantValue.Year.ToString() },
+                { string.Format("product_attribute_{0}_0_{1}_{2}", product.Id, productAttributeInId.ProductAttributeId, productAttributeInId.Id), "" },
+                { string.Format("product_attribute_{0}_0_{1}_{2}", product.Id, productAttributeOutId.ProductAttributeId, productAttributeOutId.Id), "" },
+                { string.Format("product_attribute_{0}_0_{1}_{2}", product.Id, productAttributeInvTypeCode.ProductAttributeId, productAttributeInvTypeCode.Id), string.Format("{0}:{1}:{2}", schedule.InvTypeItem_Id, schedule.Id, scheduleRate?.Id ?? 0) },
             };
 
             return attributeForm.CreateSelectedAttributesXml(

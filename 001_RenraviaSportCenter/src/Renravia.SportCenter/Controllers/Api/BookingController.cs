@@ -60,6 +60,9 @@ namespace Renravia.SportCenter.Controllers.Api
             var prodVarAttr_end = _productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_End);
             string eKey = $"product_attribute_{request.ProductId}_{0}_{prodVarAttr_end.ProductAttributeId}_{prodVarAttr_end.Id}";
 
+            var prodVarAttr_code = _productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_InvTypeCode);
+            string cKey = $"product_attribute_{request.ProductId}_{0}_{prodVarAttr_code.ProductAttributeId}_{prodVarAttr_code.Id}";
+
             AddToCartContext ctx = null;
             foreach(var item in request.Avails)
             {
@@ -70,6 +73,7 @@ namespace Renravia.SportCenter.Controllers.Api
                 nameValueCollection.Add(fKey + "_year", request.Day.Year.ToString());
                 nameValueCollection.Add(sKey, item.StartProductVariantValue.ToString("s"));
                 nameValueCollection.Add(eKey, item.EndProductVariantValue.ToString("s"));
+                nameValueCollection.Add(cKey, $"{item.InvTypeItem_Id}:{item.Id}:{request.Prices?.FirstOrDefault(o => o.InvTypeItem_Id == item.InvTypeItem_Id)?.Id ?? 0}");
 
                 ctx = new AddToCartContext
                 {
