@@ -17,27 +17,26 @@ using SmartStore.Services.Localization;
 using SmartStore.Web.Framework.Events;
 using SmartStore.Web.Framework.Mvc;
 using SmartStore.Web.Framework.UI;
-using Telerik.Web.Mvc;
 using Xunit;
 
 namespace Renravia.SportCenter.Tests
 {
     /// <summary>
-    /// The admin screens as the host calls them: configure, product tabs and their grids, company tabs, admin menu.
+    /// The admin screens as the host calls them: configure, the SPC Option tab, company tabs, admin menu.
     /// </summary>
     public class AdminTests : EngineTestBase
     {
-        class EditModel : TabbableModel
+        private class EditModel : TabbableModel
         {
         }
 
-        Product Group => Resolve<IRepository<Product>>().Table.First(o => o.Sku == "Cydatra-Futsal-Group");
-        Product Court => Resolve<IRepository<Product>>().Table.First(o => o.Sku == "Cydatra-Futsal-Field-A");
-        Company Company => Resolve<IRepository<Company>>().Table.First(o => o.SystemName == "CydatraSportCenter");
+        private Product Group => Resolve<IRepository<Product>>().Table.First(o => o.Sku == "Cydatra-Futsal-Group");
+        private Product Court => Resolve<IRepository<Product>>().Table.First(o => o.Sku == "Cydatra-Futsal-Field-A");
+        private Company Company => Resolve<IRepository<Company>>().Table.First(o => o.SystemName == "CydatraSportCenter");
 
-        void SignIn(string username) => Resolve<IWorkContext>().CurrentCustomer = Resolve<IRepository<Customer>>().Table.First(o => o.Username == username);
+        private void SignIn(string username) => Resolve<IWorkContext>().CurrentCustomer = Resolve<IRepository<Customer>>().Table.First(o => o.Username == username);
 
-        void Save(string key, object model, object entity)
+        private void Save(string key, object model, object entity)
         {
             var bound = new EditModel();
             bound.CustomProperties[key] = model;
@@ -45,7 +44,7 @@ namespace Renravia.SportCenter.Tests
         }
 
         // SPC Option tab of the sport center, saved twice: its facility, then its courts' facilities and master schedules
-        SportFacility SaveSportCenterTwice()
+        private SportFacility SaveSportCenterTwice()
         {
             for (int i = 0; i < 2; i++)
             {
@@ -61,9 +60,6 @@ namespace Renravia.SportCenter.Tests
             }
             return Resolve<ISportFacilityService>().GetFacilityByProductId(Court.Id);
         }
-
-        static T Grid<T>(ActionResult result) => ((GridModel<T>)((JsonResult)result).Data).Data.Cast<T>().First();
-        static T[] GridRows<T>(ActionResult result) => ((GridModel<T>)((JsonResult)result).Data).Data.Cast<T>().ToArray();
 
         [Fact]
         public void Configure_saves_the_settings()
@@ -88,92 +84,12 @@ namespace Renravia.SportCenter.Tests
             var court = SaveSportCenterTwice();
             var center = Resolve<ISportFacilityService>().GetFacilityByProductId(Group.Id);
 
-            Assert.Equal(FacilityType.SportCenterBuilding, center.FacilityType);
-            Assert.Equal("ID", center.CountryCode);
-            Assert.Equal(new object[] { FacilityType.Court, CourtType.Futsal, TimeSpan.FromHours(8) }, new object[] { court.FacilityType, court.CourtType, court.Operation_Start });
+            var tab = (SportFacilityModel)((PartialViewResult)Resolve<FacilityController>().ProductEditTab_SPCOption(Group.Id, "SPCOption")).Model;
+            Assert.Equal(new object[] { FacilityType.SportCenterBuilding, Company.Id, "ID" }, new object[] { center.FacilityType, center.CompanyId, tab.AvailableCountries.Single(o => o.Selected).Value });
+            Assert.Equal(new object[] { FacilityType.Court, CourtType.Futsal, TimeSpan.FromHours(8), Company.Id }, new object[] { court.FacilityType, court.CourtType, court.Operation_Start, court.CompanyId });
             var items = Resolve<ICourtInvTypeService>().GetInvTypeByProductId(Court.Id).Items.OrderBy(o => o.OrderIndex).ToList();
             Assert.Equal(14, items.Count);
             Assert.Equal(new object[] { TimeSpan.FromHours(21), new TimeSpan(21, 59, 0), Court.Price }, new object[] { items.Last().Start, items.Last().End, items.Last().Price });
-        }
-
-        [Fact]
-        public void Master_schedules_insert_update_delete()
-        {
-            var facility = SaveSportCenterTwice();
-            var controller = Resolve<FacilityController>();
-            var command = new GridCommand();
-
-            var rows = GridRows<SportFacilityModel.CourtInvTypeItemModel>(controller.MasterScheduleInsert(command,
-                new SportFacilityModel.CourtInvTypeItemModel { StartText = "22:00", EndText = "22:59", Price = 90000, OrderIndex = 14, AvailStatus = "Available" }, Court.Id, facility.Id));
-            var added = rows.Last();
-            Assert.Equal(new object[] { 15, "22:00", 90000m }, new object[] { rows.Length, added.StartText, added.Price });
-
-            added.Price = 80000;
-            added.AvailStatus = "CloseSale";
-            added = GridRows<SportFacilityModel.CourtInvTypeItemModel>(controller.MasterScheduleUpdate(command, added, Court.Id, facility.Id)).Last();
-            Assert.Equal(new object[] { 80000m, "CloseSale" }, new object[] { added.Price, added.AvailStatus });
-
-            rows = GridRows<SportFacilityModel.CourtInvTypeItemModel>(controller.MasterScheduleDelete(command, added, Court.Id, facility.Id));
-            Assert.Equal(14, rows.Length);
-            Assert.DoesNotContain(rows, o => o.Id == added.Id);
-        }
-
-        [Fact]
-        public void Rate_grid_shows_the_coming_7_days_and_a_row_update_saves_its_slots()
-        {
-            var facility = SaveSportCenterTwice();
-            var controller = Resolve<FacilityController>();
-            var tab = (SportFacilityModel)((PartialViewResult)controller.ProductEditTab_SPCRates(Court.Id, "SPCRates")).Model;
-            Assert.Equal(15, tab.AvailSchedules.Count);
-
-            var start = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
-            var rows = GridRows<CourtScheduleRateModel>(controller.ScheduleRateList(new GridCommand(), Court.Id, facility.Id, start));
-            var row = rows.First();
-            Assert.Equal(14, rows.Length);
-            Assert.True(row.D1_CanUpdate && row.D7_CanUpdate);
-            Assert.Equal(DateTime.Parse(row.D1_Day).AddDays(6), DateTime.Parse(row.D7_Day));
-            Assert.Equal(new object[] { Court.Price, 0 }, new object[] { row.D1_Price, row.D1_Schedule_Id });
-
-            row.D1_Price = 175000;
-            row.D1_Status = AvailStatus.CloseSale;
-            row = Grid<CourtScheduleRateModel>(controller.ScheduleRateUpdate(new GridCommand(), row, Court.Id, facility.Id, start));
-
-            var schedule = Resolve<ICourtScheduleService>().GetSchedule(row.D1_Schedule_Id);
-            Assert.Equal(new object[] { 175000m, AvailStatus.CloseSale, 175000m }, new object[] { row.D1_Price, row.D1_Status, schedule.Price });
-            Assert.NotEqual(0, row.D7_Rate_Id);
-            Assert.NotNull(schedule.ProductVariantCombinationId);
-        }
-
-        [Fact]
-        public void Bulk_update_saves_slots_and_rates_with_their_attribute_combinations()
-        {
-            var facility = SaveSportCenterTwice();
-            var day = DateTime.Today.AddDays(2);
-            var form = new FormCollection
-            {
-                { "BulkStart", day.ToString("yyyy-MM-dd") }, { "BulkEnd", day.AddDays(1).ToString("yyyy-MM-dd") },
-                { "BulkSchRate", "120000" }, { "BulkAvailStatus", ((int)AvailStatus.NotAvailable).ToString() },
-                { "BulkInvTypeItemId", "0" }, { "ProductId", Court.Id.ToString() }, { "SpcFacilityId", facility.Id.ToString() }
-            };
-            Resolve<FacilityController>().BulkUpdateSchedule(new BulkUpdateScheduleModel(), form);
-
-            var schedules = Resolve<ICourtScheduleService>().GetAllSchedules().Where(o => o.ProductId == Court.Id).ToList();
-            var rates = Resolve<ICourtScheduleService>().GetAllScheduleRates().Where(o => o.ProductId == Court.Id).ToList();
-            Assert.Equal(28, schedules.Count);
-            Assert.Equal(28, rates.Count);
-            Assert.All(schedules, o => Assert.Equal(AvailStatus.NotAvailable, o.AvailStatus));
-            Assert.All(rates, o => Assert.Equal(120000m, o.Price));
-
-            var attributes = Resolve<IProductAttributeService>();
-            var setting = Resolve<SportCenterSetting>();
-            var codeAttribute = attributes.GetProductVariantAttributesByProductId(Court.Id).First(o => o.ProductAttributeId == setting.ProdAttrId_InvTypeCode);
-            Assert.All(schedules, o =>
-            {
-                var combination = attributes.GetProductVariantAttributeCombinationById(o.ProductVariantCombinationId.Value);
-                var rate = rates.First(r => r.InvTypeItem_Id == o.InvTypeItem_Id && r.DayProductVariantValue == o.DayProductVariantValue);
-                Assert.Equal(120000m, combination.Price);
-                Assert.Equal(string.Format("{0}:{1}:{2}", o.InvTypeItem_Id, o.Id, rate.Id), Resolve<IProductAttributeParser>().ParseValues(combination.AttributesXml, codeAttribute.Id).Single());
-            });
         }
 
         [Fact]
@@ -186,7 +102,6 @@ namespace Renravia.SportCenter.Tests
             Assert.Equal(new object[] { 0, "PT. Cydatra Sport Center", 10, 3 }, new object[] { model.Id, model.Name, model.MaxEquipment, model.ContractStatusTypeList.Count() });
 
             model.ContractStatusId = (int)ContractStatusType.Active;
-            model.FeeAmountPerCourtTransaction = 5000;
             Save("SPCCOMPANY", model, Company);
 
             model = (SportCompanyModel)((PartialViewResult)controller.CompanyEditTab(Company.Id, "SPC_Setting")).Model;

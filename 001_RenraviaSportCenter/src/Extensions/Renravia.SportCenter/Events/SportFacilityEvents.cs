@@ -153,7 +153,8 @@ namespace Renravia.SportCenter.Events
                 {
                     sportFacility = new Domain.SportFacility()
                     {
-                        ProductId = product.Id
+                        ProductId = product.Id,
+                        CompanyId = product.Company_Id.Value
                     };
                 }
                 sportFacility = sportFacilityModel.ToEntity(sportFacility);
