@@ -44,6 +44,10 @@ namespace Renravia.SportCenter.Tests
             Assert.Null(court.AvailCourtFields);
             Assert.Equal(1, center.AvailCourtFields);
             Assert.Equal(court.AvailHours, center.AvailHours);
+
+            // a court closed for the day has no hours left, rather than no answer
+            Facility.Operation_End = Facility.Operation_Start;
+            Assert.Equal(0, Resolve<CourtsController>().Get(Court.Id).AvailHours);
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace Renravia.SportCenter.Controllers.Api
                         end = start.AddHours(1);
 
                         var availSchedules = _availScheduleService.GetSchedules(courtProd, facility, start, end);
-                        result.AvailHours += availSchedules.First().Value.Count(o => o.AvailStatus == AvailStatus.Available);
+                        result.AvailHours += availSchedules.Values.FirstOrDefault()?.Count(o => o.AvailStatus == AvailStatus.Available) ?? 0;
                         result.AvailCourtFields = result.AvailCourtFields + 1;
                     }
                 }
@@ -66,7 +66,7 @@ namespace Renravia.SportCenter.Controllers.Api
                     end = start.AddHours(1);
 
                     var availSchedules = _availScheduleService.GetSchedules(p, facility, start, end);
-                    result.AvailHours = availSchedules.First().Value.Count(o => o.AvailStatus == AvailStatus.Available);
+                    result.AvailHours = availSchedules.Values.FirstOrDefault()?.Count(o => o.AvailStatus == AvailStatus.Available) ?? 0;
                 }
             }
             return result;
