@@ -15,6 +15,7 @@ namespace SmartStore.Core
 {
 	public abstract class BaseEntity
 	{
+		[Newtonsoft.Json.JsonProperty] // Web API answers carry it for the [DataContract] entities of the plug-in too
 		public int Id { get; set; }
 	}
 

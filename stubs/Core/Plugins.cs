@@ -80,6 +80,9 @@ namespace SmartStore.Core.Plugins
 		public static PluginDescriptor Read(Type pluginType)
 		{
 			var folder = Path.GetDirectoryName(new Uri(pluginType.Assembly.CodeBase).LocalPath); // not the shadow copy's
+			var hosted = System.Web.Hosting.HostingEnvironment.IsHosted ? System.Web.Hosting.HostingEnvironment.MapPath("~/Plugins/" + pluginType.Assembly.GetName().Name) : null;
+			if (Directory.Exists(hosted))
+				folder = hosted; // a web host keeps each plug-in's files in ~/Plugins/{name}
 			var file = Path.Combine(folder, "Description.txt");
 			var values = File.ReadAllLines(file).Where(l => l.Contains(":"))
 				.ToDictionary(l => l.Substring(0, l.IndexOf(':')).Trim(), l => l.Substring(l.IndexOf(':') + 1).Trim());

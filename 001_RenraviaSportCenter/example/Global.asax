@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Renravia.SportCenter.Example.MvcApplication" Language="C#" %>
