@@ -333,12 +333,13 @@ namespace SmartStore.Web.Framework.WebApi
 
 		public virtual IHttpActionResult Put(int id, TEntity entity)
 		{
-			if (entity == null || Repository.GetById(id) == null)
-				return NotFound();
 			var current = Repository.GetById(id);
-			foreach (var prop in typeof(TEntity).GetProperties().Where(p => p.CanRead && p.CanWrite && p.Name != "Id" && !typeof(System.Collections.IEnumerable).IsAssignableFrom(p.PropertyType) || p.PropertyType == typeof(string)))
-				if (prop.Name != "Id" && prop.CanWrite)
-					prop.SetValue(current, prop.GetValue(entity));
+			if (entity == null || current == null)
+				return NotFound();
+			// the posted values, but for the id and the related entities
+			foreach (var prop in typeof(TEntity).GetProperties().Where(p => p.CanWrite && p.Name != "Id" && !typeof(BaseEntity).IsAssignableFrom(p.PropertyType)
+				&& (p.PropertyType == typeof(string) || !typeof(System.Collections.IEnumerable).IsAssignableFrom(p.PropertyType))))
+				prop.SetValue(current, prop.GetValue(entity));
 			Repository.Update(current);
 			return Ok(current);
 		}
