@@ -54,7 +54,6 @@ namespace SmartStore.Core
 
 	public interface IWebHelper
 	{
-		string GetStoreLocation();
 	}
 }
 

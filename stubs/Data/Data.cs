@@ -15,7 +15,6 @@ namespace SmartStore.Core.Data
 	public interface IRepository<T> where T : BaseEntity
 	{
 		IQueryable<T> Table { get; }
-		IQueryable<T> TableUntracked { get; }
 		T GetById(object id);
 		void Insert(T entity);
 		void InsertRange(IEnumerable<T> entities, int batchSize = 100);
@@ -218,7 +217,6 @@ namespace SmartStore.Core.Data
 		}
 
 		public IQueryable<T> Table => _store.Query<T>();
-		public IQueryable<T> TableUntracked => Table;
 		public bool AutoCommitEnabled { get; set; } = true;
 
 		public T GetById(object id)

@@ -32,7 +32,6 @@ namespace SmartStore.Services.Catalog
 		Product GetProductById(int productId);
 		IPagedList<Product> SearchProducts(ProductSearchContext ctx);
 		void InsertProduct(Product product);
-		void UpdateProduct(Product product);
 		void UpdateLowestAttributeCombinationPriceProperty(Product product);
 	}
 
@@ -74,12 +73,6 @@ namespace SmartStore.Services.Catalog
 		{
 			_productRepository.Insert(product);
 			_eventPublisher.EntityInserted(product);
-		}
-
-		public void UpdateProduct(Product product)
-		{
-			_productRepository.Update(product);
-			_eventPublisher.EntityUpdated(product);
 		}
 
 		public void UpdateLowestAttributeCombinationPriceProperty(Product product)

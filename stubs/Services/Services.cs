@@ -98,7 +98,6 @@ namespace SmartStore.Services
 
 	public class WebHelper : IWebHelper
 	{
-		public string GetStoreLocation() => HttpContext.Current?.Request.Url.GetLeftPart(UriPartial.Authority) + "/";
 	}
 }
 
@@ -269,19 +268,10 @@ namespace SmartStore.Services.Stores
 {
 	public interface IStoreService
 	{
-		IList<Store> GetAllStores();
 	}
 
 	public class StoreService : IStoreService
 	{
-		private readonly IRepository<Store> _stores;
-
-		public StoreService(IRepository<Store> stores)
-		{
-			_stores = stores;
-		}
-
-		public IList<Store> GetAllStores() => _stores.Table.ToList();
 	}
 }
 
@@ -292,7 +282,6 @@ namespace SmartStore.Services.Customers
 		Customer GetCustomerById(int customerId);
 		Customer GetCustomerByUsername(string username);
 		IList<CustomerRole> GetAllCustomerRoles(bool showHidden = false);
-		CustomerRole GetCustomerRoleBySystemName(string systemName);
 	}
 
 	public class CustomerService : ICustomerService
@@ -309,7 +298,6 @@ namespace SmartStore.Services.Customers
 		public Customer GetCustomerById(int customerId) => customerId == 0 ? null : _customers.GetById(customerId);
 		public Customer GetCustomerByUsername(string username) => _customers.Table.FirstOrDefault(c => c.Username == username);
 		public IList<CustomerRole> GetAllCustomerRoles(bool showHidden = false) => _roles.Table.Where(r => showHidden || r.Active).ToList();
-		public CustomerRole GetCustomerRoleBySystemName(string systemName) => _roles.Table.FirstOrDefault(r => r.SystemName == systemName);
 	}
 
 	/// <summary>Companies and their members (customised edition of the host).</summary>
@@ -404,7 +392,6 @@ namespace SmartStore.Services.Orders
 		Order GetOrderById(int orderId);
 		Order GetOrderByNumber(string orderNumber);
 		void InsertOrder(Order order);
-		void UpdateOrder(Order order);
 	}
 
 	public class OrderService : IOrderService
@@ -419,7 +406,6 @@ namespace SmartStore.Services.Orders
 		public Order GetOrderById(int orderId) => orderId == 0 ? null : _orders.GetById(orderId);
 		public Order GetOrderByNumber(string orderNumber) => _orders.Table.FirstOrDefault(o => o.OrderNumber == orderNumber);
 		public void InsertOrder(Order order) => _orders.Insert(order);
-		public void UpdateOrder(Order order) => _orders.Update(order);
 	}
 
 	public interface IOrderProcessingService
@@ -824,12 +810,10 @@ namespace SmartStore.Core.Logging
 {
 	public interface ILogger
 	{
-		void Error(string message, Exception exception = null);
 	}
 
 	public class NullLogger : ILogger
 	{
-		public void Error(string message, Exception exception = null) { }
 	}
 }
 
