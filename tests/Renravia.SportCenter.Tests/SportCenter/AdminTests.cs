@@ -26,22 +26,11 @@ namespace Renravia.SportCenter.Tests
     /// </summary>
     public class AdminTests : EngineTestBase
     {
-        private class EditModel : TabbableModel
-        {
-        }
-
         private Product Group => Resolve<IRepository<Product>>().Table.First(o => o.Sku == "Cydatra-Futsal-Group");
         private Product Court => Resolve<IRepository<Product>>().Table.First(o => o.Sku == "Cydatra-Futsal-Field-A");
         private Company Company => Resolve<IRepository<Company>>().Table.First(o => o.SystemName == "CydatraSportCenter");
 
         private void SignIn(string username) => Resolve<IWorkContext>().CurrentCustomer = Resolve<IRepository<Customer>>().Table.First(o => o.Username == username);
-
-        private void Save(string key, object model, object entity)
-        {
-            var bound = new EditModel();
-            bound.CustomProperties[key] = model;
-            Resolve<IEventPublisher>().Publish(new ModelBoundEvent(bound, entity, new FormCollection()));
-        }
 
         // SPC Option tab of the sport center, saved twice: its facility, then its courts' facilities and master schedules
         private SportFacility SaveSportCenterTwice()

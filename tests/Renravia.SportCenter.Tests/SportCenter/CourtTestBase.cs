@@ -1,15 +1,11 @@
 using System;
 using System.Linq;
-using System.Web.Mvc;
 using Renravia.SportCenter.Domain;
 using Renravia.SportCenter.Helpers;
 using Renravia.SportCenter.Models;
 using Renravia.SportCenter.Services;
 using SmartStore.Core.Data;
 using SmartStore.Core.Domain.Catalog;
-using SmartStore.Core.Events;
-using SmartStore.Web.Framework.Events;
-using SmartStore.Web.Framework.Mvc;
 
 namespace Renravia.SportCenter.Tests
 {
@@ -34,9 +30,9 @@ namespace Renravia.SportCenter.Tests
                 Operation_Start = TimeSpan.Zero,
                 Operation_End = new TimeSpan(23, 59, 0)
             };
-            SaveFacilityOption(Group, model);
+            Save("SCPFACILITY", model, Group);
             model.Id = Resolve<ISportFacilityService>().GetFacilityByProductId(Group.Id).Id;
-            SaveFacilityOption(Group, model);
+            Save("SCPFACILITY", model, Group);
 
             Facility = Resolve<ISportFacilityService>().GetFacilityByProductId(Court.Id);
             Tomorrow = Facility.DateTimeNow().Date.AddDays(1);
@@ -48,20 +44,9 @@ namespace Renravia.SportCenter.Tests
         protected SportFacility Facility { get; private set; }
         protected DateTime Tomorrow { get; private set; }
 
-        protected void SaveFacilityOption(Product product, SportFacilityModel model)
-        {
-            var bound = new EditModel { Id = product.Id };
-            bound.CustomProperties["SCPFACILITY"] = model;
-            Resolve<IEventPublisher>().Publish(new ModelBoundEvent(bound, product, new FormCollection()));
-        }
-
         protected CourtSchedule Slot(DateTime start)
         {
             return Resolve<ICourtScheduleService>().GetAllSchedules().Single(o => o.ProductId == Court.Id && o.StartProductVariantValue == start);
-        }
-
-        protected class EditModel : TabbableModel
-        {
         }
     }
 }

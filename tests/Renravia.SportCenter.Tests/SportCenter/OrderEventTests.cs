@@ -14,6 +14,7 @@ using SmartStore.Services.Catalog;
 using SmartStore.Services.Customers;
 using SmartStore.Services.Messages;
 using SmartStore.Services.Orders;
+using SmartStore.Services.Tasks;
 using SmartStore.Web.Framework.Events;
 using Xunit;
 
@@ -21,14 +22,14 @@ namespace Renravia.SportCenter.Tests
 {
     public class OrderEventTests : CourtTestBase
     {
-        private ShoppingCartItem AddToCart(int hour)
+        private AddToCartContext AddToCart(int hour)
         {
             var slot = Slot(Tomorrow.AddHours(hour));
             var rate = Resolve<ICourtScheduleService>().GetAllScheduleRates().Single(o => o.InvTypeItem_Id == slot.InvTypeItem_Id && o.DayProductVariantValue == Tomorrow);
             var combination = Resolve<IProductAttributeService>().GetProductVariantAttributeCombinationById(slot.ProductVariantCombinationId.Value);
             var ctx = new AddToCartContext { Product = Court, AttributesXml = combination.AttributesXml, CartType = ShoppingCartType.ShoppingCart, Quantity = 1 };
             Resolve<IShoppingCartService>().AddToCart(ctx);
-            return ctx.Item;
+            return ctx;
         }
 
         private void Publish<T>(T message) => Resolve<IEventPublisher>().Publish(message);
@@ -36,7 +37,7 @@ namespace Renravia.SportCenter.Tests
         [Fact]
         public void Removing_a_cart_item_frees_its_slot()
         {
-            var item = AddToCart(12);
+            var item = AddToCart(12).Item;
             Assert.Equal(AvailStatus.Reserved, Slot(Tomorrow.AddHours(12)).AvailStatus);
 
             Resolve<IShoppingCartService>().DeleteShoppingCartItem(item.Id);
@@ -47,9 +48,31 @@ namespace Renravia.SportCenter.Tests
         }
 
         [Fact]
+        public void Cart_timeout_task_removes_expired_item_and_frees_its_slot()
+        {
+            var ctx = AddToCart(13);
+            var slot = Slot(Tomorrow.AddHours(13));
+
+            Assert.Empty(ctx.Warnings);
+            Assert.Equal(AvailStatus.Reserved, slot.AvailStatus);
+            Assert.Equal(ctx.Item.Id, slot.ShoppingCartItemId);
+
+            var tasks = Resolve<IScheduleTaskService>();
+            tasks.RunTask(tasks.GetTaskByType(SportCenterTaskSet.ShoppingCartItemsTimeoutTaskType));
+            Assert.Contains(Resolve<IRepository<ShoppingCartItem>>().Table, o => o.Id == ctx.Item.Id);
+
+            ctx.Item.AutoCancelPendingExpired = DateTime.Now.AddMinutes(-1);
+            tasks.RunTask(tasks.GetTaskByType(SportCenterTaskSet.ShoppingCartItemsTimeoutTaskType));
+
+            Assert.Empty(Resolve<IRepository<ShoppingCartItem>>().Table);
+            Assert.Equal(AvailStatus.Available, slot.AvailStatus);
+            Assert.Null(slot.ShoppingCartItemId);
+        }
+
+        [Fact]
         public void Order_moves_its_slot_and_records_its_court_transaction_once()
         {
-            var item = AddToCart(14);
+            var item = AddToCart(14).Item;
             var order = new Order { CustomerId = item.CustomerId };
             order.OrderItems.Add(new OrderItem { ProductId = Court.Id, AttributesXml = item.AttributesXml, Quantity = 1 });
             Resolve<IOrderService>().InsertOrder(order);

@@ -1,18 +1,12 @@
 using System;
-using System.Collections.Specialized;
 using System.Linq;
 using Renravia.SportCenter.Domain;
-using Renravia.SportCenter.Helpers;
 using Renravia.SportCenter.Services;
 using SmartStore;
 using SmartStore.Core.Data;
-using SmartStore.Core.Domain.Catalog;
 using SmartStore.Core.Domain.Common;
 using SmartStore.Core.Domain.Customers;
 using SmartStore.Core.Domain.Messages;
-using SmartStore.Core.Domain.Orders;
-using SmartStore.Services.Catalog;
-using SmartStore.Services.Orders;
 using SmartStore.Services.Tasks;
 using Xunit;
 
@@ -24,51 +18,6 @@ namespace Renravia.SportCenter.Tests
         {
             var tasks = Resolve<IScheduleTaskService>();
             tasks.RunTask(tasks.GetTaskByType(type));
-        }
-
-        [Fact]
-        public void Cart_timeout_removes_expired_item_and_frees_its_slot()
-        {
-            var product = Resolve<IRepository<Product>>().Table.Single(o => o.Sku == "Cydatra-Futsal-Field-A");
-            var facility = new SportFacility { ProductId = product.Id, CompanyId = product.Company_Id.Value, FacilityType = FacilityType.Court, Operation_Start = TimeSpan.FromHours(8), Operation_End = TimeSpan.FromHours(22) };
-            Resolve<ISportFacilityService>().InsertFacility(facility);
-            var invType = new CourtInvType { ProductId = product.Id, CompanyId = facility.CompanyId };
-            invType.Items.AddRange(facility.BuildScheduleDefault(product));
-            Resolve<ICourtInvTypeService>().InsertInvType(invType);
-            var day = DateTime.Today.AddDays(2);
-            var schedules = Resolve<ICourtScheduleService>();
-            schedules.BulkUpdate(product, facility, day, day, null, 50m, AvailStatus.Available);
-
-            var master = invType.Items.OrderBy(o => o.OrderIndex).ElementAt(3);
-            var slot = schedules.GetAllSchedules().Single(o => o.InvTypeItem_Id == master.Id && o.DayProductVariantValue == day);
-            var rate = schedules.GetAllScheduleRates().Single(o => o.InvTypeItem_Id == master.Id && o.DayProductVariantValue == day);
-            var setting = Resolve<SportCenterSetting>();
-            var pvas = Resolve<IProductAttributeService>().GetProductVariantAttributesByProductId(product.Id);
-            Func<int, string> key = attributeId => pvas.Where(o => o.ProductAttributeId == attributeId)
-                .Select(o => "product_attribute_{0}_0_{1}_{2}".FormatWith(product.Id, attributeId, o.Id)).Single();
-            var form = new NameValueCollection
-            {
-                { key(setting.ProdAttrId_Day) + "_day", day.Day.ToString() },
-                { key(setting.ProdAttrId_Day) + "_month", day.Month.ToString() },
-                { key(setting.ProdAttrId_Day) + "_year", day.Year.ToString() },
-                { key(setting.ProdAttrId_InvTypeCode), "{0}:{1}:{2}".FormatWith(master.Id, slot.Id, rate.Id) }
-            };
-            var ctx = new AddToCartContext { Product = product, AttributeForm = form, CartType = ShoppingCartType.ShoppingCart, Quantity = 1 };
-            Resolve<IShoppingCartService>().AddToCart(ctx);
-
-            Assert.Empty(ctx.Warnings);
-            Assert.Equal(AvailStatus.Reserved, slot.AvailStatus);
-            Assert.Equal(ctx.Item.Id, slot.ShoppingCartItemId);
-
-            RunTask(SportCenterTaskSet.ShoppingCartItemsTimeoutTaskType);
-            Assert.Contains(Resolve<IRepository<ShoppingCartItem>>().Table, o => o.Id == ctx.Item.Id);
-
-            ctx.Item.AutoCancelPendingExpired = DateTime.Now.AddMinutes(-1);
-            RunTask(SportCenterTaskSet.ShoppingCartItemsTimeoutTaskType);
-
-            Assert.Empty(Resolve<IRepository<ShoppingCartItem>>().Table);
-            Assert.Equal(AvailStatus.Available, slot.AvailStatus);
-            Assert.Null(slot.ShoppingCartItemId);
         }
 
         [Fact]
