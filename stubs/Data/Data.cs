@@ -100,12 +100,7 @@ namespace SmartStore.Core.Data
 			lock (_lock)
 			{
 				Set(entity.GetType()).Remove(entity);
-				foreach (var prop in References(entity.GetType()))
-				{
-					if (prop.GetValue(entity) is BaseEntity parent)
-						foreach (var coll in Collections(parent.GetType()).Where(c => ElementType(c).IsInstanceOfType(entity)))
-							(coll.GetValue(parent) as IList)?.Remove(entity);
-				}
+				// out of every collection that holds it, its parent's among them
 				foreach (var list in _sets.Values)
 					foreach (var other in list)
 						foreach (var coll in Collections(other.GetType()).Where(c => ElementType(c).IsInstanceOfType(entity)))
