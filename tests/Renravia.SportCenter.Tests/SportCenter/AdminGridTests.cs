@@ -47,6 +47,8 @@ namespace Renravia.SportCenter.Tests
             var tab = (SportFacilityModel)((PartialViewResult)controller.ProductEditTab_SPCRates(Court.Id, "SPCRates")).Model;
             Assert.Equal(25, tab.AvailSchedules.Count);
 
+            // the list adds the court's time of day to the day it starts from: keep that time before 23:00 of the day before tomorrow
+            CourtNow(now => now.Date == Tomorrow.AddDays(-1) && now.Hour < 23);
             // from tomorrow: its slots and the next day's are saved (bulk update of the base), the 5 days after are not yet
             var start = Tomorrow.ToString("yyyy-MM-dd");
             var rows = Rows<CourtScheduleRateModel>(controller.ScheduleRateList(new GridCommand(), Court.Id, Facility.Id, start));
@@ -64,6 +66,25 @@ namespace Renravia.SportCenter.Tests
             Assert.Equal(150000m, Slot(Tomorrow.AddDays(2).AddHours(10)).Price);
             Assert.NotEqual(0, row.D7_Schedule_Id);
             Assert.Equal(175000m, Resolve<IProductAttributeService>().GetProductVariantAttributeCombinationById(slot.ProductVariantCombinationId.Value).Price);
+        }
+
+        [Fact]
+        public void Bulk_update_from_a_day_with_no_slot_left_saves_the_following_days()
+        {
+            // the first master schedule (00:00) has no slot left on a day whose time is past 01:00, and none saved (the base saved from tomorrow)
+            var today = CourtNow(now => now.Date == Tomorrow.AddDays(-1) && now.Hour >= 1 && now.Hour < 23).Date;
+            var first = Resolve<ICourtInvTypeService>().GetInvTypeByProductId(Court.Id).Items.OrderBy(o => o.OrderIndex).First();
+            var form = new FormCollection
+            {
+                { "BulkStart", today.ToString("yyyy-MM-dd") }, { "BulkEnd", today.AddDays(2).ToString("yyyy-MM-dd") },
+                { "BulkSchRate", "140000" }, { "BulkAvailStatus", ((int)AvailStatus.Available).ToString() },
+                { "BulkInvTypeItemId", first.Id.ToString() }, { "ProductId", Court.Id.ToString() }, { "SpcFacilityId", Facility.Id.ToString() }
+            };
+            Resolve<FacilityController>().BulkUpdateSchedule(new BulkUpdateScheduleModel(), form);
+
+            var service = Resolve<ICourtScheduleService>();
+            var rates = service.GetAllScheduleRates().Where(o => o.ProductId == Court.Id && o.InvTypeItem_Id == first.Id && o.DayProductVariantValue > today);
+            Assert.Equal(new[] { 140000m, 140000m }, rates.OrderBy(o => o.DayProductVariantValue).Select(o => o.Price));
         }
 
         [Fact]

@@ -7,9 +7,12 @@ using Renravia.SportCenter.Domain;
 using Renravia.SportCenter.Models;
 using Renravia.SportCenter.Services;
 using SmartStore.Core;
+using SmartStore.Core.Data;
 using SmartStore.Core.Domain.Catalog;
 using SmartStore.Core.Domain.Orders;
 using SmartStore.Services.Catalog;
+using SmartStore.Services.Orders;
+using SmartStore.Services.Tasks;
 using Xunit;
 
 namespace Renravia.SportCenter.Tests
@@ -100,13 +103,28 @@ namespace Renravia.SportCenter.Tests
             var again = Book(11);
             Assert.False(again.Success);
             Assert.Equal("This schedule has been booked", again.Warnings.Single().Value.Single());
+        }
 
-            // a slot not saved yet is saved when booked, as the one booked
+        [Fact]
+        public void A_slot_booked_before_it_was_saved_stays_with_its_cart_item()
+        {
             var day = Tomorrow.AddDays(2);
             var unsaved = Resolve<CourtSchedulesController>().Get(Court.Id, day.AddHours(15).ToString("s"), null, day.ToString("s"), day.ToString("s"));
-            var avails = ((OkNegotiatedContentResult<List<AvailCourtModel>>)unsaved).Content.Single();
-            Assert.True(Resolve<BookingController>().Post(new AvailCourtModel { ProductId = Court.Id, Day = day, Avails = avails.Avails.Where(o => o.StartProductVariantValue.Hour == 15).ToList() }).Success);
-            Assert.Equal(AvailStatus.Reserved, Slot(day.AddHours(15)).AvailStatus);
+            var avails = ((OkNegotiatedContentResult<List<AvailCourtModel>>)unsaved).Content.Single().Avails.Where(o => o.StartProductVariantValue.Hour == 15).ToList();
+            Assert.Equal(0, avails.Single().Id);
+            Assert.True(Resolve<BookingController>().Post(new AvailCourtModel { ProductId = Court.Id, Day = day, Avails = avails }).Success);
+            var slot = Slot(day.AddHours(15));
+            var item = Resolve<IRepository<ShoppingCartItem>>().Table.Single();
+            Assert.Equal(new object[] { AvailStatus.Reserved, item.Id }, new object[] { slot.AvailStatus, slot.ShoppingCartItemId });
+
+            // its item is not expired, so the timeout task keeps it; removing it frees the slot
+            var tasks = Resolve<IScheduleTaskService>();
+            tasks.RunTask(tasks.GetTaskByType(SportCenterTaskSet.ShoppingCartItemsTimeoutTaskType));
+            Assert.Contains(item, Resolve<IRepository<ShoppingCartItem>>().Table);
+
+            Resolve<IShoppingCartService>().DeleteShoppingCartItem(item.Id);
+            Assert.Equal(AvailStatus.Available, slot.AvailStatus);
+            Assert.Null(slot.ShoppingCartItemId);
         }
 
         [Fact]

@@ -44,6 +44,15 @@ namespace Renravia.SportCenter.Tests
         protected SportFacility Facility { get; private set; }
         protected DateTime Tomorrow { get; private set; }
 
+        /// <summary>
+        /// Puts the court in the first time zone whose time now passes the test (the court's time comes from its facility's zone), and answers that time.
+        /// </summary>
+        protected DateTime CourtNow(Func<DateTime, bool> test)
+        {
+            Facility.TimezoneId = TimeZoneInfo.GetSystemTimeZones().First(o => test(TimeZoneInfo.ConvertTime(DateTime.Now, o))).Id;
+            return Facility.DateTimeNow();
+        }
+
         protected CourtSchedule Slot(DateTime start)
         {
             return Resolve<ICourtScheduleService>().GetAllSchedules().Single(o => o.ProductId == Court.Id && o.StartProductVariantValue == start);

@@ -159,7 +159,7 @@ namespace Renravia.SportCenter.Services
                 return null;
 
             var selectedScheduleId = invTypeId.GetScheduleId();
-            return schedules.First().Value.FirstOrDefault(o => o.Id == selectedScheduleId && o.InvTypeItem_Id == invTypeItemId);
+            return schedules.First().Value.FirstOrDefault(o => o.InvTypeItem_Id == invTypeItemId && (selectedScheduleId == 0 || o.Id == selectedScheduleId));
         }
 
         public void DeleteSchedule(CourtSchedule schedule, bool raiseEvent = true)
@@ -573,12 +573,12 @@ namespace Renravia.SportCenter.Services
                 foreach (int masterSchId in masterScheduleIds)
                 {
                     var defaultSch = iItems[masterSchId];
-                    if (schedules.Any())
+                    if (schedules.ContainsKey(processingDate.Date))
                         updSch = schedules[processingDate.Date].FirstOrDefault(o => o.InvTypeItem_Id == masterSchId);
                     else
                         updSch = null;
 
-                    if (schedulePrices.Any())
+                    if (schedulePrices.ContainsKey(processingDate.Date))
                         updSchRate = schedulePrices[processingDate.Date].FirstOrDefault(o => o.InvTypeItem_Id == masterSchId);
                     else
                         updSchRate = null;
