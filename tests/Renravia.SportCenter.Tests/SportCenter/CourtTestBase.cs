@@ -35,6 +35,7 @@ namespace Renravia.SportCenter.Tests
             Save("SCPFACILITY", model, Group);
 
             Facility = Resolve<ISportFacilityService>().GetFacilityByProductId(Court.Id);
+            CourtNow(now => now.Hour < 23);
             Tomorrow = Facility.DateTimeNow().Date.AddDays(1);
             Resolve<ICourtScheduleService>().BulkUpdate(Court, Facility, Tomorrow, Tomorrow.AddDays(1), null, 120000M, AvailStatus.Available);
         }

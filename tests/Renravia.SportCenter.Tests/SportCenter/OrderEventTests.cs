@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Renravia.SportCenter.Domain;
+using Renravia.SportCenter.Helpers;
 using Renravia.SportCenter.Services;
 using SmartStore.Core;
 using SmartStore.Core.Data;
@@ -134,7 +135,7 @@ namespace Renravia.SportCenter.Tests
 
             var view = new ViewDataAppend("_Attributes_Court", Court.Id);
             Publish(view);
-            Assert.InRange((DateTime)view.ViewData["CourtDateNow_" + Court.Id], DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+            Assert.InRange((DateTime)view.ViewData["CourtDateNow_" + Court.Id], Facility.DateTimeNow().AddMinutes(-1), Facility.DateTimeNow().AddMinutes(1));
         }
     }
 }
