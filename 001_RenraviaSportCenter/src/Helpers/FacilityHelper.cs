@@ -14,7 +14,7 @@ namespace Renravia.SportCenter.Helpers
     {
         public static DateTime DateTimeNow(this SportFacility facility)
         {
-            var timezoneId = (!string.IsNullOrWhiteSpace(facility.TimezoneId))
+            var timezoneId = (!string.IsNullOrWhiteSpace(facility?.TimezoneId))
                 ? TimeZoneInfo.FindSystemTimeZoneById(facility.TimezoneId)
                 : TimeZoneInfo.Local;
 

@@ -77,6 +77,7 @@ namespace Renravia.SportCenter
                 ProdAttrId_Start = attributes.First(o => o.Alias == "Start").Id,
                 ProdAttrId_End = attributes.First(o => o.Alias == "End").Id,
                 ProdAttrId_InvTypeCode = attributes.First(o => o.Alias == "InvTypeCode").Id,
+                ProdAttrId_CourtSchedule = attributes.First(o => o.Alias == "CourtSchedule").Id,
                 SpecAttrId_City = specAttributes.First(o => o.Name == "City").Id,
                 SpecAttrId_Area = specAttributes.First(o => o.Name == "Area").Id,
                 SpecAttrId_CourtFloorType = specAttributes.First(o => o.Name == "Floor Type").Id,

@@ -16,6 +16,10 @@ namespace Renravia.SportCenter
         public int ProdAttrId_Start { get; set; }
         public int ProdAttrId_End { get; set; }
         public int ProdAttrId_InvTypeCode { get; set; }
+        /// <summary>
+        /// Product attribute of the hourly time slots ("07:00-08:00") of a court made by ISportFacilityService.InsertFacility
+        /// </summary>
+        public int ProdAttrId_CourtSchedule { get; set; }
 
         public int SpecAttrId_City { get; set; }
         public int SpecAttrId_Area { get; set; }

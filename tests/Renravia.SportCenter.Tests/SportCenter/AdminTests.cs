@@ -101,6 +101,11 @@ namespace Renravia.SportCenter.Tests
 
             var spc = Resolve<ISportCompanyService>().GetSportCompanies().Single(o => o.CompanyId == Company.Id);
             Assert.Equal(new object[] { 4, ContractStatusType.Active }, new object[] { spc.MaxEquipment, spc.ContractStatus });
+
+            // the paged list leaves test companies out unless they are asked for
+            Resolve<ISportCompanyService>().InsertSportCompany(new SportCompany { CompanyId = Company.Id, IsTest = true });
+            Assert.Equal(new[] { spc }, Resolve<ISportCompanyService>().GetSportCompanies(0, 10));
+            Assert.Equal(2, Resolve<ISportCompanyService>().GetSportCompanies(0, 10, true).Count);
         }
 
         [Fact]

@@ -30,6 +30,18 @@ namespace Renravia.SportCenter.Tests
             Assert.Equal("Basketball", product.ProductCategories.Single().Category.Alias);
             var pvas = Resolve<IProductAttributeService>().GetProductVariantAttributesByProductId(product.Id);
             Assert.Contains(pvas, o => o.ProductAttributeId == Resolve<SportCenterSetting>().ProdAttrId_Day && o.AttributeControlType == AttributeControlType.Datepicker);
+            var attributes = Resolve<IProductAttributeService>().GetAllProductAttributes();
+            Assert.Equal(new[] { "Day", "CourtSchedule" }, pvas.Select(o => attributes.Single(a => a.Id == o.ProductAttributeId).Alias));
+        }
+
+        [Fact]
+        public void InsertFacility_keeps_the_type_of_a_facility_that_is_no_court()
+        {
+            var facilities = Resolve<ISportFacilityService>();
+            facilities.InsertFacility("Racket Z", CompanyId, FacilityType.Equipment);
+
+            var product = Resolve<IRepository<Product>>().Table.Single(o => o.Name == "Racket Z");
+            Assert.Equal(FacilityType.Equipment, facilities.GetFacilityByProductId(product.Id).FacilityType);
         }
 
         [Fact]

@@ -26,8 +26,8 @@ namespace Renravia.SportCenter.Tests
             var specAttributes = Resolve<ISpecificationAttributeService>().GetSpecificationAttributes().ToDictionary(o => o.Id, o => o.Name);
 
             Assert.True(setting.Enabled);
-            Assert.Equal(new[] { "Day", "Start", "End", "InvTypeCode" },
-                new[] { setting.ProdAttrId_Day, setting.ProdAttrId_Start, setting.ProdAttrId_End, setting.ProdAttrId_InvTypeCode }.Select(o => attributes[o]));
+            Assert.Equal(new[] { "Day", "Start", "End", "InvTypeCode", "CourtSchedule" },
+                new[] { setting.ProdAttrId_Day, setting.ProdAttrId_Start, setting.ProdAttrId_End, setting.ProdAttrId_InvTypeCode, setting.ProdAttrId_CourtSchedule }.Select(o => attributes[o]));
             Assert.Equal(new[] { "City", "Area", "Floor Type" },
                 new[] { setting.SpecAttrId_City, setting.SpecAttrId_Area, setting.SpecAttrId_CourtFloorType }.Select(o => specAttributes[o]));
             Assert.Equal(3, SportCenterTasks);

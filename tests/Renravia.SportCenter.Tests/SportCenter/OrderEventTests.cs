@@ -10,6 +10,7 @@ using SmartStore.Core.Domain.Catalog;
 using SmartStore.Core.Domain.Customers;
 using SmartStore.Core.Domain.Messages;
 using SmartStore.Core.Domain.Orders;
+using SmartStore.Core.Domain.Payments;
 using SmartStore.Core.Events;
 using SmartStore.Services.Catalog;
 using SmartStore.Services.Customers;
@@ -51,10 +52,12 @@ namespace Renravia.SportCenter.Tests
         [Fact]
         public void Cart_timeout_task_removes_expired_item_and_frees_its_slot()
         {
+            Resolve<SportCenterSetting>().IntervalBookingTimeInMinutes = 30;
             var ctx = AddToCart(13);
             var slot = Slot(Tomorrow.AddHours(13));
 
             Assert.Empty(ctx.Warnings);
+            Assert.InRange(ctx.Item.AutoCancelPendingExpired.Value, DateTime.Now.AddMinutes(29), DateTime.Now.AddMinutes(30));
             Assert.Equal(AvailStatus.Reserved, slot.AvailStatus);
             Assert.Equal(ctx.Item.Id, slot.ShoppingCartItemId);
 
@@ -105,6 +108,26 @@ namespace Renravia.SportCenter.Tests
             order.OrderStatus = OrderStatus.Cancelled;
             Publish(new OrderUpdatedEvent(order));
             Assert.Equal(AvailStatus.Available, slot().AvailStatus);
+        }
+
+        [Fact]
+        public void Paid_order_with_a_product_that_is_no_facility_completes_its_court_transaction()
+        {
+            var towel = new Product { Name = "Towel" };
+            Resolve<IProductService>().InsertProduct(towel);
+            var cart = Resolve<IShoppingCartService>();
+            var ctx = new AddToCartContext { Product = towel, CartType = ShoppingCartType.ShoppingCart, Quantity = 1 };
+            cart.AddToCart(ctx);
+            cart.DeleteShoppingCartItem(ctx.Item.Id);
+
+            var item = AddToCart(15).Item;
+            var order = new Order { CustomerId = item.CustomerId, OrderStatus = OrderStatus.Complete, PaymentStatus = PaymentStatus.Paid };
+            order.OrderItems.Add(new OrderItem { ProductId = towel.Id, Quantity = 1 });
+            order.OrderItems.Add(new OrderItem { ProductId = Court.Id, AttributesXml = item.AttributesXml, Quantity = 1 });
+            Resolve<IOrderService>().InsertOrder(order);
+
+            Publish(new OrderPaidEvent(order));
+            Assert.Equal(CourtTransactionStatus.Complete, Resolve<ICourtTransactionService>().GetAllCourtTransactions().Single().TransactionStatus);
         }
 
         [Fact]

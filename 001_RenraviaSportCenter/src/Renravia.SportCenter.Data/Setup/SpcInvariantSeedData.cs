@@ -336,6 +336,7 @@ namespace Renravia.SportCenter.Data.Setup
             if (dbPA.FirstOrDefault(o => o.Alias == "End") == null) list.Add(new ProductAttribute { Name = "End", Alias = "End" });
             if (dbPA.FirstOrDefault(o => o.Alias == "Start") == null) list.Add(new ProductAttribute { Name = "Start", Alias = "Start" });
             if (dbPA.FirstOrDefault(o => o.Alias == "InvTypeCode") == null) list.Add(new ProductAttribute { Name = "Inventory Type Code", Alias = "InvTypeCode" });
+            if (dbPA.FirstOrDefault(o => o.Alias == "CourtSchedule") == null) list.Add(new ProductAttribute { Name = "Court Schedule", Alias = "CourtSchedule" });
 
             Alter(list);
             return list;

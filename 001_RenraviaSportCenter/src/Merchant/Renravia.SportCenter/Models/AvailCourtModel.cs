@@ -200,7 +200,7 @@ namespace Renravia.SportCenter.Models
         [DataMember]
         public int ProductId { get; set; }
         [DataMember]
-        public int ProductName { get; set; }
+        public string ProductName { get; set; }
 
         [DataMember]
         public IList<CourtSchedule> Schedules { get; set; }

@@ -108,7 +108,7 @@ namespace Renravia.SportCenter.Events
                             _courtScheduleService.InsertSchedule(schedule, true);
                         }
 
-                        eventMessage.Entity.AutoCancelPendingExpired = DateTime.Now.AddMinutes(10);
+                        eventMessage.Entity.AutoCancelPendingExpired = DateTime.Now.AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes);
                         _repoShoppingCartItem.Update(eventMessage.Entity);
                     }
                 }
@@ -249,7 +249,7 @@ namespace Renravia.SportCenter.Events
                     {
                         facility = _sportFacilityService.GetFacilityByProductId(item.ProductId);
 
-                        if (facility.FacilityType == FacilityType.Court)
+                        if (facility != null && facility.FacilityType == FacilityType.Court)
                         {
                             schedule = _courtScheduleService.GetScheduleToBook(item.Product,
                                 facility,
@@ -306,7 +306,7 @@ namespace Renravia.SportCenter.Events
                         facility = _sportFacilityService.GetFacilityByProductId(item.ProductId);
                         var dateNow = FacilityExtensions.DateTimeNow(facility);
 
-                        if (facility.FacilityType == FacilityType.Court)
+                        if (facility != null && facility.FacilityType == FacilityType.Court)
                         {
                             schedule = _courtScheduleService.GetScheduleToBook(item.Product,
                                 facility,
@@ -351,7 +351,7 @@ namespace Renravia.SportCenter.Events
                                                    OrderId = order.Id,
                                                    OrderItemId = item.Id,
                                                    TransactionStatus =
-                                                       (arrPaymentStatus.Contains(order.PaymentStatus) ? CourtTransactionStatus.PendingPayment : CourtTransactionStatus.Complete)
+                                                       (arrPaymentStatus.Contains(order.PaymentStatus) ? CourtTransactionStatus.Complete : CourtTransactionStatus.PendingPayment)
                                                };
 
                                     _courtTransactionService.InsertCourtTransaction(trax);
@@ -367,7 +367,7 @@ namespace Renravia.SportCenter.Events
                         facility = _sportFacilityService.GetFacilityByProductId(item.ProductId);
                         var dateNow = FacilityExtensions.DateTimeNow(facility);
 
-                        if (facility.FacilityType == FacilityType.Court)
+                        if (facility != null && facility.FacilityType == FacilityType.Court)
                         {
                             schedule = _courtScheduleService.GetScheduleToBook(item.Product,
                                 facility,
@@ -400,7 +400,7 @@ namespace Renravia.SportCenter.Events
                     {
                         facility = _sportFacilityService.GetFacilityByProductId(item.ProductId);
 
-                        if (facility.FacilityType == FacilityType.Court)
+                        if (facility != null && facility.FacilityType == FacilityType.Court)
                         {
                             schedule = _courtScheduleService.GetScheduleToBook(item.Product, facility,
                                 item.AttributesXml);

@@ -74,7 +74,7 @@ namespace Renravia.SportCenter.Services
 		public IPagedList<SportCompany> GetSportCompanies(int pageIndex, int pageSize, bool loadTestCompanies = false)
 		{
 			var query = from company in _spcCompanyRepository.Table
-						where loadTestCompanies == false || company.IsTest == loadTestCompanies
+						where loadTestCompanies || !company.IsTest
 						orderby company.Id
 						select company;
 

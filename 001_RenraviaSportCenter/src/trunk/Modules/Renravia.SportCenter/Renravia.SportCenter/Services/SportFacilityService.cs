@@ -272,6 +272,7 @@ namespace Renravia.SportCenter.Services
                 var productVariantAttribute = new ProductVariantAttribute()
                 {
                     Product = product,
+                    ProductAttributeId = _setting.ProdAttrId_CourtSchedule,
                     IsRequired = true,
                     DisplayOrder = 1,
                     AttributeControlType = AttributeControlType.DropdownList
@@ -436,7 +437,7 @@ namespace Renravia.SportCenter.Services
                 {
                     CourtTypeId = null,
                     CompanyId = companyId,
-                    FacilityTypeId = (int)FacilityType.SportCenterBuilding,
+                    FacilityTypeId = (int)spcfactype,
                     ProductId = product.Id,
                 });
             }
