@@ -34,6 +34,15 @@ namespace Renravia.SportCenter.Tests
             return ctx;
         }
 
+        private ShoppingCartItem AddTowelToCart()
+        {
+            var towel = new Product { Name = "Towel" };
+            Resolve<IProductService>().InsertProduct(towel);
+            var ctx = new AddToCartContext { Product = towel, CartType = ShoppingCartType.ShoppingCart, Quantity = 1 };
+            Resolve<IShoppingCartService>().AddToCart(ctx);
+            return ctx.Item;
+        }
+
         private void Publish<T>(T message) => Resolve<IEventPublisher>().Publish(message);
 
         [Fact]
@@ -53,6 +62,7 @@ namespace Renravia.SportCenter.Tests
         public void Cart_timeout_task_removes_expired_item_and_frees_its_slot()
         {
             Resolve<SportCenterSetting>().IntervalBookingTimeInMinutes = 30;
+            var towel = AddTowelToCart();
             var ctx = AddToCart(13);
             var slot = Slot(Tomorrow.AddHours(13));
 
@@ -68,7 +78,7 @@ namespace Renravia.SportCenter.Tests
             ctx.Item.AutoCancelPendingExpired = DateTime.Now.AddMinutes(-1);
             tasks.RunTask(tasks.GetTaskByType(SportCenterTaskSet.ShoppingCartItemsTimeoutTaskType));
 
-            Assert.Empty(Resolve<IRepository<ShoppingCartItem>>().Table);
+            Assert.Equal(new[] { towel }, Resolve<IRepository<ShoppingCartItem>>().Table);
             Assert.Equal(AvailStatus.Available, slot.AvailStatus);
             Assert.Null(slot.ShoppingCartItemId);
         }
@@ -113,16 +123,12 @@ namespace Renravia.SportCenter.Tests
         [Fact]
         public void Paid_order_with_a_product_that_is_no_facility_completes_its_court_transaction()
         {
-            var towel = new Product { Name = "Towel" };
-            Resolve<IProductService>().InsertProduct(towel);
-            var cart = Resolve<IShoppingCartService>();
-            var ctx = new AddToCartContext { Product = towel, CartType = ShoppingCartType.ShoppingCart, Quantity = 1 };
-            cart.AddToCart(ctx);
-            cart.DeleteShoppingCartItem(ctx.Item.Id);
+            var towel = AddTowelToCart();
+            Resolve<IShoppingCartService>().DeleteShoppingCartItem(towel.Id);
 
             var item = AddToCart(15).Item;
             var order = new Order { CustomerId = item.CustomerId, OrderStatus = OrderStatus.Complete, PaymentStatus = PaymentStatus.Paid };
-            order.OrderItems.Add(new OrderItem { ProductId = towel.Id, Quantity = 1 });
+            order.OrderItems.Add(new OrderItem { ProductId = towel.ProductId, Quantity = 1 });
             order.OrderItems.Add(new OrderItem { ProductId = Court.Id, AttributesXml = item.AttributesXml, Quantity = 1 });
             Resolve<IOrderService>().InsertOrder(order);
 
@@ -139,6 +145,7 @@ namespace Renravia.SportCenter.Tests
             Resolve<ICompanyService>().UpdateCompany(company);
             var order = new Order();
             order.OrderItems.Add(new OrderItem { ProductId = Court.Id });
+            order.OrderItems.Add(new OrderItem { ProductId = AddTowelToCart().ProductId });
             Resolve<IOrderService>().InsertOrder(order);
 
             var message = new MessageTemplate { Name = "OrderPlaced.StoreOwnerNotification" };

@@ -456,7 +456,7 @@ namespace Renravia.SportCenter.Events
             {
                 token = eventMessage.Tokens.FirstOrDefault(o => o.Key == "Order.ID");
 
-                var results = _orderService.GetOrderById(Int32.Parse(token.Value)).OrderItems.Select(o => o.Product.Company).Distinct();
+                var results = _orderService.GetOrderById(Int32.Parse(token.Value)).OrderItems.Select(o => o.Product.Company).Where(o => o != null).Distinct();
 
                 eventMessage.Message.BccEmailAddresses = ConstructBCC(results.Select(o =>
                 {

@@ -94,6 +94,8 @@ namespace Renravia.SportCenter.Services
 
             foreach (var cartitem in cartitems)
             {
+                if (_spcFacilityService.GetFacilityByProductId(cartitem.ProductId)?.FacilityType != FacilityType.Court)
+                    continue;
                 CourtSchedule court = _courtScheduleService.GetScheduleToBook(cartitem.Product, _spcFacilityService.GetFacilityByProductId(cartitem.ProductId), cartitem.AttributesXml);
 
 				if (court == null || court.AvailStatus == AvailStatus.NotAvailable || (cartitem.AutoCancelPendingExpired != null && cartitem.AutoCancelPendingExpired < DateTime.Now) )
