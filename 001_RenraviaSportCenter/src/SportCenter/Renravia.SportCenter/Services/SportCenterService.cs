@@ -94,9 +94,10 @@ namespace Renravia.SportCenter.Services
 
             foreach (var cartitem in cartitems)
             {
-                if (_spcFacilityService.GetFacilityByProductId(cartitem.ProductId)?.FacilityType != FacilityType.Court)
+                var facility = _spcFacilityService.GetFacilityByProductId(cartitem.ProductId);
+                if (facility?.FacilityType != FacilityType.Court)
                     continue;
-                CourtSchedule court = _courtScheduleService.GetScheduleToBook(cartitem.Product, _spcFacilityService.GetFacilityByProductId(cartitem.ProductId), cartitem.AttributesXml);
+                CourtSchedule court = _courtScheduleService.GetScheduleToBook(cartitem.Product, facility, cartitem.AttributesXml);
 
 				if (court == null || court.AvailStatus == AvailStatus.NotAvailable || (cartitem.AutoCancelPendingExpired != null && cartitem.AutoCancelPendingExpired < DateTime.Now) )
 					_shoppingCartService.DeleteShoppingCartItem(cartitem.Id, true, false, true);
