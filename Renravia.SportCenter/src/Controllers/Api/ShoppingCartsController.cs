@@ -76,22 +76,22 @@ namespace Renravia.SportCenter.Controllers.Api
 
 			foreach (var ppid in bundleParentProductIds)
 			{
-				var model0 = models.FirstOrDefault(o => o.ProductParentId == ppid);
-				if (model0 == null)
+				var parentModel = models.FirstOrDefault(o => o.ProductParentId == ppid);
+				if (parentModel == null)
 				{
-					model0 = new ShoppingCartModel
+					parentModel = new ShoppingCartModel
 					{
 						ProductParentId = ppid,
 						Courts = new List<ShoppingCartItemModel>()
 					};
-					models.Add(model0);
+					models.Add(parentModel);
 				}
 
 				var cartItems = groupedCartItems.Where(o => o.parentId == ppid);
 
 				foreach (var c in cartItems)
 				{
-					var model = model0.Courts.FirstOrDefault(o => o.ProductId == c.pid);
+					var model = parentModel.Courts.FirstOrDefault(o => o.ProductId == c.pid);
 
 					if (model == null)
 					{
@@ -100,7 +100,7 @@ namespace Renravia.SportCenter.Controllers.Api
 							ProductId = c.pid
 						};
 
-						model0.Courts.Add(model);
+						parentModel.Courts.Add(model);
 					}
 					model.Schedules = new List<CourtSchedule>();
 					model.Prices = new List<CourtSchedulePrice>();
@@ -148,53 +148,4 @@ namespace Renravia.SportCenter.Controllers.Api
 
 		}
 	}
-}
-
-namespace Renravia.SportCenter.Domain
-{
-    using System.ComponentModel.DataAnnotations;
-
-    public enum AvailStatus
-    {
-        [Display(Name = "Available")]
-        Available = 0,
-        [Display(Name = "NotAvailable")]
-        NotAvailable = 1,
-        [Display(Name = "Reserved")]
-        Reserved = 2,
-        [Display(Name = "CloseSale")]
-        CloseSale = 3
-    }
-
-    public enum FacilityType
-    {
-        None = 0,
-        Court = 1,
-        Equipment = 5,
-
-        SportCenterBuilding = 10
-    }
-    public enum CourtType
-    {
-        None = 0,
-
-        Futsal = 1,
-        Basketball = 2,
-        Badminton = 3,
-        Golf = 4
-    }
-
-    public enum CourtTransactionStatus
-    {
-        Pending = 10,
-        PendingPayment = 11,
-        Timeout = 15,
-
-        Processing = 20,
-
-        Complete = 30,
-        Cancelled = 40,
-
-        CancelledBeforePayment = 41
-    }
 }
