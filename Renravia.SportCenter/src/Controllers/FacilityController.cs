@@ -183,9 +183,9 @@ namespace Renravia.SportCenter.Controllers
                         Selected = o.Id == model.AreaId
                     };
                 }).ToList();
-            var x = PartialView(viewPath.NullEmpty() ?? "_CreateOrUpdate." + tabName, model);
-            x.ViewData.TemplateInfo = new TemplateInfo { HtmlFieldPrefix = "CustomProperties[SCPFACILITY]" };
-            return x;
+            var result = PartialView(viewPath.NullEmpty() ?? "_CreateOrUpdate." + tabName, model);
+            result.ViewData.TemplateInfo = new TemplateInfo { HtmlFieldPrefix = "CustomProperties[SCPFACILITY]" };
+            return result;
         }
 
         [HttpPost, GridAction(EnableCustomBinding = true)]
@@ -382,9 +382,9 @@ namespace Renravia.SportCenter.Controllers
 
             var now = _spcFacilityService.GetFacilityByProductId(productId).DateTimeNow();
 
-            var spcProductItem = _courtInvTypeService.GetInvTypeByProductId(productId);
+            var spcProd = _courtInvTypeService.GetInvTypeByProductId(productId);
 
-            var spcProdItem = spcProductItem.Items.FirstOrDefault(o => o.Id == model.InvTypeItemId);
+            var spcProdItem = spcProd.Items.FirstOrDefault(o => o.Id == model.InvTypeItemId);
 
             string key=string.Empty;
             DateTime day, sch_start, sch_end;

@@ -61,7 +61,7 @@ namespace Renravia.SportCenter.Controllers {
 
         [AdminAuthorize, ChildActionOnly]
         public ActionResult Configure() {
-            var model = new Models.SportCenterSettingModel();
+            var model = new SportCenterSettingModel();
 
             model.ProductAttributes = _productAttributeService.GetAllProductAttributes().Select(o =>
                 new SelectListItem {
@@ -93,7 +93,7 @@ namespace Renravia.SportCenter.Controllers {
         }
 
         [HttpPost, AdminAuthorize, ChildActionOnly]
-        public ActionResult Configure(Models.SportCenterSettingModel model, FormCollection form) {
+        public ActionResult Configure(SportCenterSettingModel model, FormCollection form) {
             if (!ModelState.IsValid) {
                 return Configure();
             }
@@ -151,7 +151,7 @@ namespace Renravia.SportCenter.Controllers {
             }
 
             if (target == "SPC_Courts") {
-                var courts = _sportFacilityService.GetFacilitiesByCompanyId(products.Select(o => o.Id).ToList(), 0, int.MaxValue).Select(o => {
+                var courts = _sportFacilityService.GetFacilitiesByProductIds(products.Select(o => o.Id).ToList(), 0, int.MaxValue).Select(o => {
                     var product = products.First(p => p.Id == o.ProductId);
                     return new SportCompanyModel.SportFacilityModel {
                         Id = o.Id,

@@ -20,14 +20,14 @@ namespace Renravia.SportCenter.Services
 		#region Constructors
 
 		public AvailScheduleReservedService(
-            SportCenterSetting sportCenterSetting, IRepository<AvailScheduleReserved> courtInventoryRepository,
+            SportCenterSetting sportCenterSetting, IRepository<AvailScheduleReserved> scheduleReservedRepository,
             IProductService productService, IProductAttributeParser productAttributeParser,
             IProductAttributeService productAttributeService, IRepository<OrderItem> orderItemRepository,
             IOrderService orderService, IOrderProcessingService orderProcessingService, 
 			ILocalizationService localizeService)
         {
             this._sportCenterSetting = sportCenterSetting;
-            this._courtInventoryRepository = courtInventoryRepository;
+            this._scheduleReservedRepository = scheduleReservedRepository;
             this._productService  = productService;
             this._productAttributeService  = productAttributeService;
             this._localizeService = localizeService;
@@ -41,7 +41,7 @@ namespace Renravia.SportCenter.Services
 
         #region Fields
 
-        private readonly IRepository<AvailScheduleReserved> _courtInventoryRepository;
+        private readonly IRepository<AvailScheduleReserved> _scheduleReservedRepository;
         private readonly IProductService _productService;
         private readonly IProductAttributeService _productAttributeService;
         private readonly ILocalizationService _localizeService;
@@ -56,13 +56,13 @@ namespace Renravia.SportCenter.Services
 
         public IQueryable<AvailScheduleReserved> GetAllAvailScheduleReserved()
         {
-            return from record in _courtInventoryRepository.Table 
+            return from record in _scheduleReservedRepository.Table 
                                             select record;
         }
         public IPagedList<AvailScheduleReserved> GetAllAvailScheduleReserved(int pageIndex, int pageSize)
         {         
             return new PagedList<AvailScheduleReserved>(
-                _courtInventoryRepository.Table.OrderBy(x => x.ProductId), 
+                _scheduleReservedRepository.Table.OrderBy(x => x.ProductId), 
                 pageIndex, 
                 pageSize);
         }
@@ -72,7 +72,7 @@ namespace Renravia.SportCenter.Services
             if (inventoryId == 0)
                 return null;
 
-            return _courtInventoryRepository.GetById(inventoryId);
+            return _scheduleReservedRepository.GetById(inventoryId);
         }
 
         public AvailScheduleReserved GetAvailScheduleReserved(int productId, SportFacility facility, string attributeXml, bool createObjectWhenNull = false)
@@ -114,7 +114,7 @@ namespace Renravia.SportCenter.Services
         {
             if (inventory == null) throw new ArgumentNullException("inventory");
             
-            _courtInventoryRepository.Delete(inventory);
+            _scheduleReservedRepository.Delete(inventory);
 
         }
 
@@ -122,14 +122,14 @@ namespace Renravia.SportCenter.Services
         {
             if (inventory == null) throw new ArgumentNullException("inventory");
       
-            _courtInventoryRepository.Insert(inventory);
+            _scheduleReservedRepository.Insert(inventory);
         }
 
         public void UpdateScheduleReserved(AvailScheduleReserved inventory)
         {
             if (inventory == null) throw new ArgumentNullException("inventory");
             
-            _courtInventoryRepository.Update(inventory);
+            _scheduleReservedRepository.Update(inventory);
         }
 
         public bool CheckAvailability(int ProductId, DateTime DayValue, string scheduleAlias)

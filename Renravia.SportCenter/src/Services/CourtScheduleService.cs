@@ -97,8 +97,7 @@ namespace Renravia.SportCenter.Services
         /// <returns></returns>
         public IQueryable<CourtSchedule> GetAllSchedules()
         {
-            var query = _scheduleRepository.Table.Select(x => x);
-            return query;
+            return _scheduleRepository.Table.Select(x => x);
         }
 
         /// <summary>
@@ -111,8 +110,7 @@ namespace Renravia.SportCenter.Services
         {
             var query = _scheduleRepository.Table;
             query = query.OrderBy(x => x.ProductId);
-            var Schedules = new PagedList<CourtSchedule>(query, pageIndex, pageSize);
-            return Schedules;
+            return new PagedList<CourtSchedule>(query, pageIndex, pageSize);
         }
         public CourtSchedule GetSchedule(int inventoryId)
         {
@@ -146,12 +144,12 @@ namespace Renravia.SportCenter.Services
             var facilityLc = facility.DateTimeNow();
             DateTime schStart = day;
             var invTypeItemId = invTypeId.GetMasterScheduleId();
-            var m = _courtInvTypeService.GetMasterScheduleById(invTypeItemId);
+            var masterSchedule = _courtInvTypeService.GetMasterScheduleById(invTypeItemId);
             //if the booking day is the facility's today, the schedule starts from now, else from the master schedule start
             if (facilityLc.Date == day.Date)
                 schStart = facilityLc.AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes);
             else
-                schStart = day.Add(m.Start);
+                schStart = day.Add(masterSchedule.Start);
             var schEnd = schStart.AddMinutes(59);
 
             var schedules = GetSchedules(product, facility, schStart, schEnd);
@@ -228,8 +226,8 @@ namespace Renravia.SportCenter.Services
                 throw new ArgumentException("product isn't a sport facility");
 
             //NOTE: Preparing all variable and condition before processing
-            var iTypeItem = _courtInvTypeService.GetInvTypeByProductId(product.Id);
-            var invTypeItems = iTypeItem.Items.OrderBy(o => o.OrderIndex).ToList();
+            var invType = _courtInvTypeService.GetInvTypeByProductId(product.Id);
+            var invTypeItems = invType.Items.OrderBy(o => o.OrderIndex).ToList();
 
             var expiredSchs = new List<CourtSchedule>();
             var schedules = new Dictionary<DateTime, List<CourtSchedule>>();
@@ -278,8 +276,8 @@ namespace Renravia.SportCenter.Services
             //NOTE: processing schedules between check in and out date.
             schedules.Add(checkIn.Date, new List<CourtSchedule>());
             CourtSchedule currentSch = null;
-            CourtSchedule nextCurSch = null;
             CourtSchedule prevCurSch = null;
+            CourtSchedule nextCurSch = null;
             bool isRunningSch = false;
             CourtInvTypeItem prevDefSch = null;
             CourtInvTypeItem nextDefSch = null;
@@ -288,8 +286,8 @@ namespace Renravia.SportCenter.Services
                 for (int i = 0; i < invTypeItems.Count; i++)
                 {
                     var defSch = invTypeItems[i];
-                    nextCurSch = null;
                     prevCurSch = null;
+                    nextCurSch = null;
                     prevDefSch = null;
                     nextDefSch = null;
                     //NOTE: taking current process schedule detail.
@@ -320,31 +318,31 @@ namespace Renravia.SportCenter.Services
                     if (i > 0)
                     {
                         prevDefSch = invTypeItems[i - 1];
-                        nextCurSch = expiredSchs.FirstOrDefault(o => o.DayProductVariantValue == schStart.Date && o.InvTypeItem_Id == prevDefSch.Id);
+                        prevCurSch = expiredSchs.FirstOrDefault(o => o.DayProductVariantValue == schStart.Date && o.InvTypeItem_Id == prevDefSch.Id);
 
                         if (i < invTypeItems.Count - 1)
                         {
                             nextDefSch = invTypeItems[i + 1];
-                            prevCurSch = expiredSchs.FirstOrDefault(o => o.DayProductVariantValue == schStart.Date && o.InvTypeItem_Id == nextDefSch.Id);
+                            nextCurSch = expiredSchs.FirstOrDefault(o => o.DayProductVariantValue == schStart.Date && o.InvTypeItem_Id == nextDefSch.Id);
                         }
                     }
 
                     //NOTE: taking start time based on the buffer of schedule and current timely var.
-                    DateTime swhstart;
-                    if (nextCurSch != null && prevDefSch != null)
+                    DateTime slotStart;
+                    if (prevCurSch != null && prevDefSch != null)
                     {
-                        swhstart = nextCurSch.EndProductVariantValue.AddMinutes(1);
-                        if (facilityLc.AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes) > swhstart)
+                        slotStart = prevCurSch.EndProductVariantValue.AddMinutes(1);
+                        if (facilityLc.AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes) > slotStart)
                         {
-                            if (nextCurSch.AvailStatus == AvailStatus.NotAvailable)
-                                swhstart = DateTime.Parse(facilityLc.ToString(DATEFORMAT_SCHEDULE)).AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes);
+                            if (prevCurSch.AvailStatus == AvailStatus.NotAvailable)
+                                slotStart = DateTime.Parse(facilityLc.ToString(DATEFORMAT_SCHEDULE)).AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes);
                         }
                     }
                     else
                     {
-                        swhstart = schStart.Date.Add(defSch.Start);
-                        if (facilityLc.AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes) > swhstart)
-                            swhstart = DateTime.Parse(facilityLc.ToString(DATEFORMAT_SCHEDULE)).AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes);
+                        slotStart = schStart.Date.Add(defSch.Start);
+                        if (facilityLc.AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes) > slotStart)
+                            slotStart = DateTime.Parse(facilityLc.ToString(DATEFORMAT_SCHEDULE)).AddMinutes(_sportCenterSetting.IntervalBookingTimeInMinutes);
                     }
 
                     if (currentSch.IsCanModify())
@@ -354,15 +352,15 @@ namespace Renravia.SportCenter.Services
                         currentSch.EndProductVariantValue = currentSch.StartProductVariantValue.AddMinutes(59);
 
                         //NOTE: assigning available status.
-                        if (swhstart < facilityLc || swhstart.TimeOfDay.Hours != defSch.Start.Hours)
+                        if (slotStart < facilityLc || slotStart.TimeOfDay.Hours != defSch.Start.Hours)
                             currentSch.AvailStatus = AvailStatus.NotAvailable;
                         else
                         {
-                            currentSch.StartProductVariantValue = swhstart;
+                            currentSch.StartProductVariantValue = slotStart;
                             currentSch.EndProductVariantValue = currentSch.StartProductVariantValue.AddMinutes(59);
-                            if (prevCurSch != null && nextDefSch != null)
+                            if (nextCurSch != null && nextDefSch != null)
                             {
-                                if (currentSch.EndProductVariantValue > prevCurSch.StartProductVariantValue && !prevCurSch.IsCanModify())
+                                if (currentSch.EndProductVariantValue > nextCurSch.StartProductVariantValue && !nextCurSch.IsCanModify())
                                     currentSch.AvailStatus = AvailStatus.NotAvailable;
                                 else
                                     currentSch.AvailStatus = AvailStatus.Available;
@@ -391,8 +389,8 @@ namespace Renravia.SportCenter.Services
                 throw new ArgumentException("product isn't a sport facility");
 
             //NOTE: Preparing all variable and condition before processing
-            var iTypeItem = _courtInvTypeService.GetInvTypeByProductId(product.Id);
-            var invTypeItems = iTypeItem.Items.OrderBy(o => o.OrderIndex).ToList();
+            var invType = _courtInvTypeService.GetInvTypeByProductId(product.Id);
+            var invTypeItems = invType.Items.OrderBy(o => o.OrderIndex).ToList();
 
             var expiredSchs = new List<CourtSchedulePrice>();
             var schedules = new Dictionary<DateTime, List<CourtSchedulePrice>>();
@@ -481,8 +479,7 @@ namespace Renravia.SportCenter.Services
 
         public IQueryable<CourtSchedulePrice> GetAllScheduleRates()
         {
-            var query = _schedulePriceRepository.Table.Select(x => x);
-            return query;
+            return _schedulePriceRepository.Table.Select(x => x);
         }
 
         public IPagedList<CourtSchedulePrice> GetAllScheduleRates(int pageIndex, int pageSize)
@@ -543,17 +540,17 @@ namespace Renravia.SportCenter.Services
         {
             CourtSchedule updSch = null;
             CourtSchedulePrice updSchRate = null;
-            var iInitItem = _courtInvTypeService.GetInvTypeByProductId(product.Id);
+            var invType = _courtInvTypeService.GetInvTypeByProductId(product.Id);
             IDictionary<int, CourtInvTypeItem> iItems = null;
 
             if (masterScheduleIds == null || !masterScheduleIds.Any() || masterScheduleIds.Any(o => o == 0))
             {
-                iItems = iInitItem.Items.ToDictionary(k => k.Id, v => v);
+                iItems = invType.Items.ToDictionary(k => k.Id, v => v);
                 masterScheduleIds = iItems.Select(o => o.Key).ToList();
             }
             else
             {
-                iItems = iInitItem.Items.Where(o => masterScheduleIds.Contains(o.Id)).ToDictionary(k => k.Id, v => v);
+                iItems = invType.Items.Where(o => masterScheduleIds.Contains(o.Id)).ToDictionary(k => k.Id, v => v);
             }
             //NOTE: load facility's masterschedule.
 
@@ -654,8 +651,7 @@ namespace Renravia.SportCenter.Services
 
         public CourtSchedulePrice GetScheduleRate(int id)
         {
-            var query = GetAllScheduleRates();
-            return query.FirstOrDefault(o => o.Id == id);
+            return GetAllScheduleRates().FirstOrDefault(o => o.Id == id);
         }
 
         #endregion

@@ -9,7 +9,7 @@ namespace Renravia.SportCenter.Services
 	{
 		IQueryable<SportCompany> GetSportCompanies();
 		IPagedList<SportCompany> GetSportCompanies(int pageIndex, int pageSize, bool loadTestCompanies = false);
-        SportCompany GetSportCompanybyCompanyId(int company);
+        SportCompany GetSportCompanybyCompanyId(int companyId);
 		void DeleteSportCompany(SportCompany company);
 		void InsertSportCompany(SportCompany company);
 		void UpdateSportCompany(SportCompany company);

@@ -55,7 +55,7 @@ namespace Renravia.SportCenter.Services
         /// <param name="pageSize"></param>
         /// <param name="type"></param>
         /// <returns></returns>
-        IPagedList<SportFacility> GetFacilitiesByCompanyId(
+        IPagedList<SportFacility> GetFacilitiesByProductIds(
             IList<int> productIds,
 			int pageIndex, int pageSize, FacilityType? type = null);
 			

@@ -16,7 +16,7 @@ namespace Renravia.SportCenter.Services
     public class SportCenterService : ISportCenterService
     {
         private readonly ICourtScheduleService _courtScheduleService;
-		private readonly IProductAttributeFormatter _productFormatterParser;
+		private readonly IProductAttributeFormatter _productAttributeFormatter;
 		private readonly SportCenterSetting _sportCenterSetting;
         private readonly IRepository<ShoppingCartItem> _shoppingCartItemRepo;
 		private readonly ICustomerService _customerService;
@@ -35,7 +35,7 @@ namespace Renravia.SportCenter.Services
             ICourtScheduleService courtScheduleService,
 			ICustomerService customerService,
 			ISportFacilityService spcFacilityService,
-			IProductAttributeFormatter productFormatterParser,
+			IProductAttributeFormatter productAttributeFormatter,
 			SportCenterSetting sportCenterSetting,
 			IRepository<ShoppingCartItem> shoppingCartItemRepo,
 			SmartStore.Services.ICommonServices services
@@ -48,7 +48,7 @@ namespace Renravia.SportCenter.Services
 			this._sportCenterSetting = sportCenterSetting;
             this._shoppingCartService = shoppingCartService;
 			this._courtScheduleService = courtScheduleService;
-			this._productFormatterParser = productFormatterParser;
+			this._productAttributeFormatter = productAttributeFormatter;
 			this._customerService = customerService;
 			this._spcFacilityService = spcFacilityService;
 			this._shoppingCartItemRepo = shoppingCartItemRepo;
@@ -90,16 +90,16 @@ namespace Renravia.SportCenter.Services
 
 		public void ShoppingCartItemsTimeout()
 		{
-			var cartitems = _shoppingCartItemRepo.Where(o => o.ShoppingCartType == ( SmartStore.Core.Domain.Orders.ShoppingCartType.ShoppingCart ) ).ToList();
+			var cartitems = _shoppingCartItemRepo.Where(o => o.ShoppingCartType == ShoppingCartType.ShoppingCart).ToList();
 
             foreach (var cartitem in cartitems)
             {
                 var facility = _spcFacilityService.GetFacilityByProductId(cartitem.ProductId);
                 if (facility?.FacilityType != FacilityType.Court)
                     continue;
-                CourtSchedule court = _courtScheduleService.GetScheduleToBook(cartitem.Product, facility, cartitem.AttributesXml);
+                CourtSchedule schedule = _courtScheduleService.GetScheduleToBook(cartitem.Product, facility, cartitem.AttributesXml);
 
-				if (court == null || court.AvailStatus == AvailStatus.NotAvailable || (cartitem.AutoCancelPendingExpired != null && cartitem.AutoCancelPendingExpired < DateTime.Now) )
+				if (schedule == null || schedule.AvailStatus == AvailStatus.NotAvailable || (cartitem.AutoCancelPendingExpired != null && cartitem.AutoCancelPendingExpired < DateTime.Now) )
 					_shoppingCartService.DeleteShoppingCartItem(cartitem.Id, true, false, true);
             }
 		}

@@ -67,8 +67,7 @@ namespace Renravia.SportCenter.Services
 
 		public IQueryable<SportCompany> GetSportCompanies()
 		{
-			var query = _spcCompanyRepository.Table;
-			return query.Select(f => f);
+			return _spcCompanyRepository.Table.Select(f => f);
 		}
 
 		public IPagedList<SportCompany> GetSportCompanies(int pageIndex, int pageSize, bool loadTestCompanies = false)
@@ -81,10 +80,9 @@ namespace Renravia.SportCenter.Services
 			return new PagedList<SportCompany>(query, pageIndex, pageSize);
 		}
 
-		public SportCompany GetSportCompanybyCompanyId(int company)
+		public SportCompany GetSportCompanybyCompanyId(int companyId)
 		{
-			var query = GetSportCompanies().FirstOrDefault(o => o.CompanyId == company);
-			return query;
+			return GetSportCompanies().FirstOrDefault(o => o.CompanyId == companyId);
 		}
     }
 }

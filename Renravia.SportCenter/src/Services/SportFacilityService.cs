@@ -167,7 +167,7 @@ namespace Renravia.SportCenter.Services
 
             _eventPublisher.EntityUpdated(facility);
         }
-        public IPagedList<SportFacility> GetFacilitiesByCompanyId(IList<int> productIds, int pageIndex, int pageSize, FacilityType? type = null)
+        public IPagedList<SportFacility> GetFacilitiesByProductIds(IList<int> productIds, int pageIndex, int pageSize, FacilityType? type = null)
         {
             if (!productIds.Any())
             {
@@ -180,14 +180,14 @@ namespace Renravia.SportCenter.Services
         }
         #endregion
 
-        public void InsertFacility(string facilityName, int companyId, FacilityType spcfactype, string courtTypeTxt = null)
+        public void InsertFacility(string facilityName, int companyId, FacilityType spcfactype, string courtTypeText = null)
         {
             Category category = null;
             Product product = null;
             var isCourt = spcfactype == FacilityType.Court;
             var isSportCenter = spcfactype == FacilityType.SportCenterBuilding;
-            var pt = _productTemplateRepository.GetFirst(x => x.ViewPath == "ProductTemplate.Simple");
-            var pt2 = _productTemplateRepository.GetFirst(x => x.ViewPath == "ProductTemplate.Group");
+            var simpleTemplate = _productTemplateRepository.GetFirst(x => x.ViewPath == "ProductTemplate.Simple");
+            var groupedTemplate = _productTemplateRepository.GetFirst(x => x.ViewPath == "ProductTemplate.Group");
             if (isSportCenter)
             {
                 product = new Product
@@ -197,7 +197,7 @@ namespace Renravia.SportCenter.Services
                     Name = facilityName,
                     ShortDescription = "Put your description here.",
                     FullDescription = "<p>Put your description here</p>",
-                    ProductTemplateId = pt2.Id,
+                    ProductTemplateId = groupedTemplate.Id,
                     AllowCustomerReviews = true,
                     Published = true,
                     CreatedOnUtc = DateTime.UtcNow,
@@ -225,7 +225,7 @@ namespace Renravia.SportCenter.Services
                     Name = facilityName,
                     ShortDescription = "Put your description here.",
                     FullDescription = "<p>Put your description here</p>",
-                    ProductTemplateId = pt.Id,
+                    ProductTemplateId = simpleTemplate.Id,
                     AllowCustomerReviews = true,
                     Published = true,
                     CreatedOnUtc = DateTime.UtcNow,
@@ -247,7 +247,7 @@ namespace Renravia.SportCenter.Services
             CourtType courtType = CourtType.Futsal;
             if (isCourt || isSportCenter)
             {
-                courtType = int.Parse(courtTypeTxt).Convert<CourtType>();
+                courtType = int.Parse(courtTypeText).Convert<CourtType>();
                 category = _categoryRepository.GetFirst(o => o.Alias == courtType.ToString());
                 product.ProductCategories.Add(new ProductCategory()
                 {

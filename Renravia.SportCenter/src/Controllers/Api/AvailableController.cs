@@ -16,17 +16,17 @@ namespace Renravia.SportCenter.Controllers.Api
     [WebApiAuthenticate(Permission = "ManageCatalog")]
     public class AvailableController : ApiController
     {
-        private readonly ICourtScheduleService _availScheduleReservedService;
+        private readonly ICourtScheduleService _courtScheduleService;
         private readonly IProductService _productService;
         private readonly SportCenterSetting _sportCenterSetting;
         private readonly ISportFacilityService _sportFacilityService;
 
 
-        public AvailableController(ICourtScheduleService availScheduleReservedService,
+        public AvailableController(ICourtScheduleService courtScheduleService,
             IProductService productService,
             SportCenterSetting sportCenterSetting,
             ISportFacilityService sportFacilityService) {
-            _availScheduleReservedService = availScheduleReservedService;
+            _courtScheduleService = courtScheduleService;
             _sportFacilityService = sportFacilityService;
             _productService = productService;
             _sportCenterSetting = sportCenterSetting;
@@ -55,7 +55,7 @@ namespace Renravia.SportCenter.Controllers.Api
             if (!context.ProductIds.Any())
                 context.ProductType = ProductType.GroupedProduct;
 
-            IDictionary<DateTime, List<CourtSchedule>> _schedules = null;
+            IDictionary<DateTime, List<CourtSchedule>> schedules = null;
             var result = new List<AvailCourtModel>();
 
             context.IsPublished = true;
@@ -63,10 +63,10 @@ namespace Renravia.SportCenter.Controllers.Api
 
             foreach (var prod in _productService.SearchProducts(context))
             {
-                _schedules = _availScheduleReservedService.GetSchedules(prod.Id, context.CheckIn.Value, context.CheckIn.Value.AddMinutes(59), context.ShowAvailFrom, context.ShowAvailTo);
+                schedules = _courtScheduleService.GetSchedules(prod.Id, context.CheckIn.Value, context.CheckIn.Value.AddMinutes(59), context.ShowAvailFrom, context.ShowAvailTo);
 
                 result.AddRange( 
-                    _schedules.Select(o =>
+                    schedules.Select(o =>
                     {
                         var res = new AvailCourtModel
                         {

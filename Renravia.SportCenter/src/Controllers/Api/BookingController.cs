@@ -49,18 +49,18 @@ namespace Renravia.SportCenter.Controllers.Api
                 Warnings = new Dictionary<string, List<string>>()
             };
 
-            var _productVariantAttributes = product.ProductVariantAttributes.ToList();
+            var productVariantAttributes = product.ProductVariantAttributes.ToList();
 
-            var prodVarAttr_day = _productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_Day);
+            var prodVarAttr_day = productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_Day);
             string fKey = $"product_attribute_{request.ProductId}_{0}_{prodVarAttr_day.ProductAttributeId}_{prodVarAttr_day.Id}";
 
-            var prodVarAttr_st = _productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_Start);
+            var prodVarAttr_st = productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_Start);
             string sKey = $"product_attribute_{request.ProductId}_{0}_{prodVarAttr_st.ProductAttributeId}_{prodVarAttr_st.Id}";
 
-            var prodVarAttr_end = _productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_End);
+            var prodVarAttr_end = productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_End);
             string eKey = $"product_attribute_{request.ProductId}_{0}_{prodVarAttr_end.ProductAttributeId}_{prodVarAttr_end.Id}";
 
-            var prodVarAttr_code = _productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_InvTypeCode);
+            var prodVarAttr_code = productVariantAttributes.First(o => o.ProductAttributeId == _setting.ProdAttrId_InvTypeCode);
             string cKey = $"product_attribute_{request.ProductId}_{0}_{prodVarAttr_code.ProductAttributeId}_{prodVarAttr_code.Id}";
 
             AddToCartContext ctx = null;

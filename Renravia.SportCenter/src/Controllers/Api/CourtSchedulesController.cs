@@ -19,17 +19,17 @@ namespace Renravia.SportCenter.Controllers.Api
 	public class CourtSchedulesController : ApiController
 	{
 		private readonly ISportFacilityService _sportFacilityService;
-		private readonly ICourtScheduleService _availScheduleReservedService;
+		private readonly ICourtScheduleService _courtScheduleService;
 		private readonly IProductService _productService;
 		private readonly SportCenterSetting _sportCenterSetting;
 
 		public CourtSchedulesController(
-			ICourtScheduleService availScheduleReservedService,
+			ICourtScheduleService courtScheduleService,
 			IProductService productService,
 			SportCenterSetting sportCenterSetting,
 			ISportFacilityService sportFacilityService)
 		{
-			this._availScheduleReservedService = availScheduleReservedService;
+			this._courtScheduleService = courtScheduleService;
 			this._sportFacilityService = sportFacilityService;
 			this._productService = productService;
 			this._sportCenterSetting = sportCenterSetting;
@@ -59,29 +59,29 @@ namespace Renravia.SportCenter.Controllers.Api
 
 
 			var checkOut = checkIn.AddMinutes(59);
-			DateTime? displayFromDate1,
-						displayToDate1;
+			DateTime? displayFromDate,
+						displayToDate;
 
 			if (s.HasValue())
 			{
-				displayFromDate1 = DateTime.Parse(s);
+				displayFromDate = DateTime.Parse(s);
 			}
 			else
 			{
-				displayFromDate1 = null;
+				displayFromDate = null;
 			}
 
 			if (e.HasValue())
 			{
-				displayToDate1 = DateTime.Parse(e);
+				displayToDate = DateTime.Parse(e);
 			}
 			else
 			{
-				displayToDate1 = null;
+				displayToDate = null;
 			}
 
-			var availSchedules = _availScheduleReservedService.GetSchedules(p, f, checkIn, checkOut, displayFromDate1, displayToDate1);
-			var prices = _availScheduleReservedService.GetScheduleRates(p, f, checkIn, checkOut, displayFromDate1, displayToDate1);
+			var availSchedules = _courtScheduleService.GetSchedules(p, f, checkIn, checkOut, displayFromDate, displayToDate);
+			var prices = _courtScheduleService.GetScheduleRates(p, f, checkIn, checkOut, displayFromDate, displayToDate);
 
 
 			var result = new List<AvailCourtModel>();
