@@ -28,7 +28,7 @@ namespace Renravia.SportCenter.Events
         private readonly IOrderService _orderService;
         private readonly IStoreContext _storeContext;
         private readonly ISettingService _settingService;
-        private readonly ICourtScheduleService _facInventoryService;
+        private readonly ICourtScheduleService _courtScheduleService;
         private readonly ILocalizationService _localizeService;
         private readonly ISportFacilityService _sportFacilityService;
         private readonly ICustomerService _customerService;
@@ -38,7 +38,7 @@ namespace Renravia.SportCenter.Events
             IOrderService orderService,
             IStoreContext storeContext,
             ICustomerService customerService,
-            ICourtScheduleService facInventoryService,
+            ICourtScheduleService courtScheduleService,
             ISportFacilityService sportFacilityService,
             ILocalizationService localizeService,
             ISettingService settingService)
@@ -47,7 +47,7 @@ namespace Renravia.SportCenter.Events
             _pluginFinder = pluginFinder;
             _orderService = orderService;
             _storeContext = storeContext;
-            _facInventoryService = facInventoryService;
+            _courtScheduleService = courtScheduleService;
             _settingService = settingService;
             _localizeService = localizeService;
             _sportFacilityService = sportFacilityService;

@@ -102,7 +102,7 @@ namespace Renravia.SportCenter.Events
                             .Ajax();
                     }
 
-                    Domain.SportFacility sportFacility = this._sportFacilityService.GetFacilityByProductId(product.Id);
+                    SportFacility sportFacility = this._sportFacilityService.GetFacilityByProductId(product.Id);
                     if (sportFacility != null && product.ProductType == ProductType.SimpleProduct)
                     {
                         eventMessage.ItemFactory.Add()
@@ -151,7 +151,7 @@ namespace Renravia.SportCenter.Events
                 bool isNew = (sportFacility == null);
                 if (isNew)
                 {
-                    sportFacility = new Domain.SportFacility()
+                    sportFacility = new SportFacility()
                     {
                         ProductId = product.Id,
                         CompanyId = product.Company_Id.Value
@@ -185,7 +185,7 @@ namespace Renravia.SportCenter.Events
                                 sportFacility = this._sportFacilityService.GetFacilityByProductId(item.Id);
                                 if (sportFacility == null)
                                 {
-                                    sportFacility = new Domain.SportFacility()
+                                    sportFacility = new SportFacility()
                                     {
                                         ProductId = item.Id,
                                         FacilityType = FacilityType.Court,

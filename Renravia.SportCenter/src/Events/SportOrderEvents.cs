@@ -221,7 +221,7 @@ namespace Renravia.SportCenter.Events
 
             do
             {
-                result = OrderExtensions.Random(chars, 8);
+                result = OrderExtensions.Random(chars, length);
 
             } while (_orderService.GetOrderByNumber(result) != null);
 
@@ -448,7 +448,7 @@ namespace Renravia.SportCenter.Events
 
         public void HandleEvent(MessageTokensAddedEvent<Token> eventMessage)
         {
-            Token token = null; ;
+            Token token = null;
 
             if (eventMessage.Message.Name == "OrderPlaced.StoreOwnerNotification" ||
                 eventMessage.Message.Name == "OrderCancelled.StoreOwnerNotification" ||

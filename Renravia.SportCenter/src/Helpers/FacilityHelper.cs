@@ -14,11 +14,11 @@ namespace Renravia.SportCenter.Helpers
     {
         public static DateTime DateTimeNow(this SportFacility facility)
         {
-            var timezoneId = (!string.IsNullOrWhiteSpace(facility?.TimezoneId))
+            var timeZone = (!string.IsNullOrWhiteSpace(facility?.TimezoneId))
                 ? TimeZoneInfo.FindSystemTimeZoneById(facility.TimezoneId)
                 : TimeZoneInfo.Local;
 
-            return TimeZoneInfo.ConvertTime(DateTime.Now, timezoneId);
+            return TimeZoneInfo.ConvertTime(DateTime.Now, timeZone);
         }
 
         public static int GetMasterScheduleId(this string codes)

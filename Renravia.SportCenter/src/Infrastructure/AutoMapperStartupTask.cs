@@ -20,44 +20,44 @@ namespace Renravia.SportCenter.Infrastructure
 
         public void Execute()
         {
-            Mapper.Initialize(Mapper =>
+            Mapper.Initialize(cfg =>
             {
-            Mapper.CreateMap<int, int?>().ConvertUsing(new OptionalFkConverter());
+            cfg.CreateMap<int, int?>().ConvertUsing(new OptionalFkConverter());
 
             /* SportCompany -> SportCompanyModel */
 
-            Mapper.CreateMap<SportCompany, SportCompanyModel>()
+            cfg.CreateMap<SportCompany, SportCompanyModel>()
                 .ForMember(dest => dest.ContractStatusTypeList, mo => mo.Ignore());
 
             /* SportCompanyModel -> SportCompany */
 
-            Mapper.CreateMap<SportCompanyModel, SportCompany>()
+            cfg.CreateMap<SportCompanyModel, SportCompany>()
                 .ForMember(dest => dest.ContractStatus, mo => mo.Ignore());
 
 
             /* SportFacility -> SportFacilityModel */
 
             // SportFacility -> SportFacilityModel
-            Mapper.CreateMap<SportFacility, SportFacilityModel>()
+            cfg.CreateMap<SportFacility, SportFacilityModel>()
                 .ForMember(dest => dest.Cities, mo => mo.Ignore())
                 .ForMember(dest => dest.AvailableCountries, mo => mo.Ignore())
                 .ForMember(dest => dest.Areas, mo => mo.Ignore());
 
 
             // SportFacilityModel -> SportFacility
-            Mapper.CreateMap<SportFacilityModel, SportFacility>()
+            cfg.CreateMap<SportFacilityModel, SportFacility>()
                 .ForMember(dest => dest.CourtType, mo => mo.Ignore())
                 .ForMember(dest => dest.FacilityType, mo => mo.Ignore());
             
 
             /* CourtInvTypeItem -> CourtInvTypeItemModel */
 
-            Mapper.CreateMap<CourtInvTypeItem, SportFacilityModel.CourtInvTypeItemModel>()
+            cfg.CreateMap<CourtInvTypeItem, SportFacilityModel.CourtInvTypeItemModel>()
                 .ForMember(dest => dest.ViewEditUrl, mo => mo.Ignore())
                 .ForMember(dest => dest.ViewEditText, mo => mo.Ignore());
 
             // CourtInvTypeItemModel -> CourtInvTypeItem
-            Mapper.CreateMap<SportFacilityModel.CourtInvTypeItemModel, CourtInvTypeItem>()
+            cfg.CreateMap<SportFacilityModel.CourtInvTypeItemModel, CourtInvTypeItem>()
                 .ForMember(dest => dest.Schedules, mo => mo.Ignore())
                 .ForMember(dest => dest.Rates, mo => mo.Ignore())
                 .ForMember(dest => dest.CourtInventory, mo => mo.Ignore());

@@ -299,9 +299,9 @@ namespace Renravia.SportCenter.Data.Setup
 
 			// This Category List is List<SportCenter.Domain.CourtType>
 			var categoryList = new List<Category>();
-			foreach (SportCenter.Domain.CourtType sportType in Enum.GetValues(typeof(SportCenter.Domain.CourtType)))
+			foreach (CourtType sportType in Enum.GetValues(typeof(CourtType)))
 			{
-				if (sportType == SportCenter.Domain.CourtType.None) continue;
+				if (sportType == CourtType.None) continue;
 
 				string categoryName = sportType.GetFriendlyName();
 				if (dbCategories.Count(o => o.Alias == categoryName) <= 0) {
@@ -437,7 +437,7 @@ namespace Renravia.SportCenter.Data.Setup
                     DisplayOrder = 1
                 });
 
-                var fusalCatName = Renravia.SportCenter.Domain.CourtType.Futsal.GetFriendlyName();
+                var fusalCatName = CourtType.Futsal.GetFriendlyName();
 
 				prodCydatra_Futsal.ProductCategories.Add(new ProductCategory
 				{
@@ -572,19 +572,19 @@ namespace Renravia.SportCenter.Data.Setup
 
 		public void AssignGroupedProducts(IList<Product> savedProducts)
 		{
-			int productGamingAccessoriesId = savedProducts.First(x => x.Sku == "Cydatra-Futsal-Group").Id;
+			int futsalGroupId = savedProducts.First(x => x.Sku == "Cydatra-Futsal-Group").Id;
 
-			var gamingAccessoriesSkus = new List<string>()
+			var futsalFieldSkus = new List<string>()
 			{
 				"Cydatra-Futsal-Field-A"
 			};
 
 			savedProducts
-				.Where(x => gamingAccessoriesSkus.Contains(x.Sku))
+				.Where(x => futsalFieldSkus.Contains(x.Sku))
 				.ToList()
 				.Each(x =>
 				{
-					x.ParentGroupedProductId = productGamingAccessoriesId;
+					x.ParentGroupedProductId = futsalGroupId;
 
 					_ctx.Set<Product>().Attach(x);
 					_ctx.Entry(x).State = EntityState.Modified;
