@@ -387,10 +387,10 @@ namespace Renravia.SportCenter.Events
                 {
                     var date = this._sportFacilityService.GetFacilityByProductId(schedule.ProductId).DateTimeNow();
                     var schedules = this._courtScheduleService.GetSchedules(schedule.ProductId, schedule.StartProductVariantValue, schedule.StartProductVariantValue.AddMinutes(59), null, null);
-                    var schedule2 = schedules[schedule.DayProductVariantValue].FirstOrDefault(o => o.Id == schedule.Id);
-                    if (schedule2 != null)
+                    var currentSchedule = schedules[schedule.DayProductVariantValue].FirstOrDefault(o => o.Id == schedule.Id);
+                    if (currentSchedule != null)
                     {
-                        eventMessage.AllProductAttributeInfos.AppendFormat("Start: {0:HH\\:mm} <br />End: {1:HH\\:mm}<br />", schedule2.StartProductVariantValue, schedule2.EndProductVariantValue);
+                        eventMessage.AllProductAttributeInfos.AppendFormat("Start: {0:HH\\:mm} <br />End: {1:HH\\:mm}<br />", currentSchedule.StartProductVariantValue, currentSchedule.EndProductVariantValue);
                     }
                 }
             }
