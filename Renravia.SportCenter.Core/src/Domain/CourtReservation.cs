@@ -22,14 +22,17 @@ namespace Renravia.SportCenter.Domain
                 {
                     TotalPrice totals = new TotalPrice();
                     totals.base_amount = new Rate() { amount = 0M, tax_percent = 0 }; //tax part of each rate
+                    var tax = 0M;
                     foreach (CourtAvailability c in court_play)
                     {
                         c.schedules.ForEach(sch =>
                         {
                             totals.base_amount.amount += sch.rate.amount;
-                            totals.base_amount.tax_percent = sch.rate.tax_percent;
+                            tax += sch.rate.amount_at - sch.rate.amount;
                         });
                     }
+                    if (totals.base_amount.amount != 0M)
+                        totals.base_amount.tax_percent = (float)(tax * 100 / totals.base_amount.amount);
 
                     return totals;
                 }

@@ -29,6 +29,12 @@ namespace Renravia.SportCenter.Tests.Core
             Assert.Equal(500000M, total.base_amount.amount);
             Assert.Equal(445000M, total.total_amount);
             Assert.Equal(550000M - 55000M - 5000M, total.total_amount_at);
+
+            // each slot is taxed at its own rate
+            var mixed = new CourtReservation();
+            mixed.court_play.Add(Field(10F, 100000M));
+            mixed.court_play.Add(Field(0F, 100000M));
+            Assert.Equal(210000M, mixed.total.total_amount_at);
         }
 
         [Fact]
