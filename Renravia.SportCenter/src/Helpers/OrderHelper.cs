@@ -6,14 +6,18 @@ namespace Renravia.SportCenter.Helpers
 {
     public static class OrderExtensions
     {
+        private static readonly Random _rng = new Random();
+
         public static string Random(this string chars, int length = 8)
         {
             StringBuilder sb = new StringBuilder();
-            Random rng = new Random();
 
-            for (int i = 0; i < length; i++)
+            lock (_rng)
             {
-                sb.Append(chars[rng.Next(chars.Length)]);
+                for (int i = 0; i < length; i++)
+                {
+                    sb.Append(chars[_rng.Next(chars.Length)]);
+                }
             }
 
             return sb.ToString();

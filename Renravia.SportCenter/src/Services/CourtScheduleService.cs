@@ -499,6 +499,9 @@ namespace Renravia.SportCenter.Services
 
 
             _schedulePriceRepository.Delete(schedulePrice);
+
+            if (raiseEvent)
+                _eventPublisher.EntityDeleted(schedulePrice);
         }
 
         /// <summary>
@@ -511,6 +514,9 @@ namespace Renravia.SportCenter.Services
                 throw new ArgumentNullException("schedulePrice");
 
             _schedulePriceRepository.Insert(schedulePrice);
+
+            if (raiseEvent)
+                _eventPublisher.EntityInserted(schedulePrice);
         }
 
         /// <summary>
@@ -524,6 +530,9 @@ namespace Renravia.SportCenter.Services
 
 
             _schedulePriceRepository.Update(schedulePrice);
+
+            if (raiseEvent)
+                _eventPublisher.EntityUpdated(schedulePrice);
         }
 
         /// <summary>

@@ -266,6 +266,11 @@ namespace Renravia.SportCenter.Services
             }
 
             _productService.InsertProduct(product);
+            //search engine name
+            var seName = product.ValidateSeName(null, product.Name, true, _urlRecordService, _seoSettings);
+            _urlRecordService.SaveSlug(product, seName, 0);
+            //activity log
+            _customerActivityService.InsertActivity("AddNewProduct", _localizationService.GetResource("ActivityLog.AddNewProduct"), product.Name);
             if (isCourt)
             {
                 #region 创建属性和属性值
@@ -418,11 +423,6 @@ namespace Renravia.SportCenter.Services
                 _productAttributeService.InsertProductVariantAttribute(productVariantAttribute);
                 #endregion
 
-                //search engine name
-                var seName = product.ValidateSeName(null, product.Name, true, _urlRecordService, _seoSettings);
-                _urlRecordService.SaveSlug(product, seName, 0);
-                //activity log
-                _customerActivityService.InsertActivity("AddNewProduct", _localizationService.GetResource("ActivityLog.AddNewProduct"), product.Name);
                 InsertFacility(new SportFacility
                 {
                     CourtTypeId = (int)courtType,

@@ -51,6 +51,11 @@ namespace Renravia.SportCenter.Tests
             // a court closed for the day has no hours left, rather than no answer
             Facility.Operation_End = Facility.Operation_Start;
             Assert.Equal(0, Resolve<CourtsController>().Get(Court.Id).AvailHours);
+
+            // nor has a product that is no facility
+            var towel = new Product { Name = "Towel", ProductType = ProductType.SimpleProduct };
+            Resolve<IProductService>().InsertProduct(towel);
+            Assert.Equal(0, Resolve<CourtsController>().Get(towel.Id).AvailHours);
         }
 
         [Fact]
@@ -70,6 +75,8 @@ namespace Renravia.SportCenter.Tests
             var code = parser.ParseProductVariantAttributes(combination.AttributesXml).Single(o => o.ProductAttributeId == Resolve<SportCenterSetting>().ProdAttrId_InvTypeCode);
             Assert.Equal($"{slot.InvTypeItem_Id}:{slot.Id}:{rate.Id}", parser.ParseValues(combination.AttributesXml, code.Id).Single());
             Assert.Equal(120000M, combination.Price);
+
+            Assert.IsType<BadRequestResult>(Resolve<CourtSchedulesController>().Get(Court.Id, "tomorrow"));
         }
 
         [Fact]
@@ -141,6 +148,9 @@ namespace Renravia.SportCenter.Tests
             Assert.Equal(new[] { 10, 11 }, schedules.Select(o => o.StartProductVariantValue.Hour));
             Assert.Equal(new[] { Slot(Tomorrow.AddHours(10)).Id, Slot(Tomorrow.AddHours(11)).Id }, schedules.Select(o => o.Id));
             Assert.Equal(new[] { Tomorrow, Tomorrow }, schedules.Select(o => o.DayProductVariantValue));
+
+            var wishlist = Resolve<ShoppingCartsController>().Get(customer.Id, ShoppingCartType.Wishlist);
+            Assert.Empty(((OkNegotiatedContentResult<List<ShoppingCartModel>>)wishlist).Content);
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using SmartStore.Core.Domain.Catalog;
 using SmartStore.Core.Domain.Customers;
 using SmartStore.Services.Catalog;
 using SmartStore.Services.Customers;
+using SmartStore.Services.Seo;
 using Xunit;
 
 namespace Renravia.SportCenter.Tests
@@ -57,6 +58,7 @@ namespace Renravia.SportCenter.Tests
             Assert.Null(facility.CourtTypeId);
             Assert.Equal("Futsal", product.ProductCategories.Single().Category.Alias);
             Assert.Empty(Resolve<IProductAttributeService>().GetProductVariantAttributesByProductId(product.Id));
+            Assert.Equal(product.Id, Resolve<IUrlRecordService>().GetBySlug("center-z").EntityId);
         }
 
         [Fact]

@@ -50,7 +50,9 @@ namespace Renravia.SportCenter.Controllers.Api
 			}
 
 			var dt = f.DateTimeNow();
-			var checkIn = string.IsNullOrEmpty(ci) ? dt : DateTime.Parse(ci);
+			var checkIn = dt;
+			if (!string.IsNullOrEmpty(ci) && !DateTime.TryParse(ci, out checkIn))
+				return BadRequest();
 
 			if(checkIn.Date == dt.Date)
 			{
@@ -61,10 +63,13 @@ namespace Renravia.SportCenter.Controllers.Api
 			var checkOut = checkIn.AddMinutes(59);
 			DateTime? displayFromDate,
 						displayToDate;
+			DateTime day;
 
 			if (s.HasValue())
 			{
-				displayFromDate = DateTime.Parse(s);
+				if (!DateTime.TryParse(s, out day))
+					return BadRequest();
+				displayFromDate = day;
 			}
 			else
 			{
@@ -73,7 +78,9 @@ namespace Renravia.SportCenter.Controllers.Api
 
 			if (e.HasValue())
 			{
-				displayToDate = DateTime.Parse(e);
+				if (!DateTime.TryParse(e, out day))
+					return BadRequest();
+				displayToDate = day;
 			}
 			else
 			{

@@ -61,6 +61,9 @@ namespace Renravia.SportCenter.Controllers.Api
                 else
                 {
                     var facility = _sportFacilityService.GetFacilityByProductId(id);
+                    if (facility == null)
+                        return result;
+
                     now = facility.DateTimeNow();
                     start = now.AddMinutes(10);
                     end = start.AddHours(1);

@@ -45,7 +45,7 @@ namespace Renravia.SportCenter.Controllers.Api
                 return BadRequest();
             }
 
-            var cart = cust.GetCartItems(ShoppingCartType.ShoppingCart, _storeContext.CurrentStore.Id, includeHidden: false);
+            var cart = cust.GetCartItems(type, _storeContext.CurrentStore.Id, includeHidden: false);
             var models = new List<ShoppingCartModel>();
 
             PrepareShoppingCartModel(models, cart);
